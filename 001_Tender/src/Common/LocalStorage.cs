@@ -90,6 +90,14 @@ namespace Tender.Common
     }
 
     /// <summary>
+    /// The typed form of GetValue: the stored value of the default's type, converted to T.
+    /// </summary>
+    public static T GetValue<T>(string key, T defaultvalue)
+    {
+      return (T)Convert.ChangeType(GetValue(key, (object)defaultvalue), typeof(T));
+    }
+
+    /// <summary>
     /// This removes every key in the app's default preferences, not just the user's values.
     /// </summary>
     public static void Reset()

@@ -12,7 +12,7 @@ namespace Tender.Common
   [ContentProperty(nameof(Text))]
   public class TranslateExtension : IMarkupExtension
   {
-    const string ResourceId = "Tender.Resources.AppResources";
+    const string ResourceId = "Tender.Resources.Appresources";
 
     /// <summary>
     /// The resource manager is created lazily, once, on first access.
@@ -23,11 +23,11 @@ namespace Tender.Common
     public string Text { get; set; }
 
     /// <summary>
-    /// It always returns null, so bound text comes out empty.
+    /// The string of the key in Text, from the app's resources.
     /// </summary>
     public object ProvideValue(IServiceProvider serviceProvider)
     {
-      return null;
+      return Text == null ? string.Empty : resmgr.Value.GetString(Text);
     }
   }
 }

@@ -14,6 +14,8 @@ namespace Tender.View
         int step = 1;
         public MainPage()
         {
+            // Builds the controls declared in this page's XAML; named elements are null until it
+            // has run.
             InitializeComponent();
         }
 

@@ -8,7 +8,6 @@ using Tender.Model;
 using Tender.Model.Request;
 using Tender.Model.Response;
 using Tender.View.CommonView;
-using Tender.View.UserProfile;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

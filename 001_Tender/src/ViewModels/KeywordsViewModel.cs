@@ -1,4 +1,3 @@
-using Tender.Models;
 
 using Tender.Common;
 

@@ -6,7 +6,6 @@ using Tender.Common;
 using Tender.Configuration;
 using Tender.Model.Request;
 using Tender.Model.Response;
-using Tender.Validation;
 using Tender.Resources;
 using System.Linq;
 using Tender.View.Tenders;

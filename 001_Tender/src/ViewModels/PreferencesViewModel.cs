@@ -436,7 +436,8 @@ namespace Tender.ViewModels
                             KeywordEmailType = KeywordEmailType,
                             KeywordEmailWordType = KeywordEmailWordType,
                             SearchProfiles = objSettingsPrefResponse.SearchProfiles,
-                            ReceiveKeywordPushNotifications = ReceiveKeywordPushNotifications
+                            ReceiveKeywordPushNotifications = ReceiveKeywordPushNotifications,
+                            ReceiveCategoryPushNotifications = ReceiveCategoryPushNotifications
                         };
                         var response = await clientService.PostAPIAsync("subscribers/savesettings", RequestBody);
                         if (response != null)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
-using Tender.Utility;
 
 namespace Tender.Model.Response
 {

@@ -3,7 +3,6 @@ using Tender.Common;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AiForms.Renderers;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Tender.Resources;
 using System.Dynamic;
@@ -12,7 +11,6 @@ using Tender.Model.Request;
 using Tender.Model;
 using Syncfusion.SfCalendar.XForms;
 using Tender.Model.Response;
-using Tender.ViewModel;
 
 namespace Tender.View.Authentification
 {

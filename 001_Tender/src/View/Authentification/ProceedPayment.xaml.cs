@@ -42,7 +42,7 @@ namespace Tender.View.Authentification
                 else
                 {
                     // When offline the user stays on this page and can press again.
-                    Common.AlertMessage.ShowOkAlert("Payment gateway unavailable, please try again later", Resources.Appresources.NoInternet);
+                    Common.AlertMessage.ShowOkAlert("Payment gateway unavailable, please try again later", Tender.Resources.Appresources.NoInternet);
                 }
             }
             catch (Exception ex)

@@ -3,8 +3,6 @@ using Tender.Common;
 using Tender.Configuration;
 using Tender.Model.Request;
 using Tender.Resources;
-using Tender.Services;
-using Tender.Services.Implementation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,7 +5,6 @@ using Syncfusion.SfCalendar.XForms;
 using Tender.Common;
 using Tender.Model.Response;
 using Tender.Resources;
-using Tender.View.HomePages;
 using Tender.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -90,7 +89,7 @@ namespace Tender.View.Calendar
 
         }
 
-        async private void Calendar_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        async private void Calendar_SelectionChanged(object sender, Xamarin.Forms.SelectionChangedEventArgs e)
         {
         }
 

@@ -43,7 +43,7 @@ namespace Tender.View.CommonView
             {
                 await NavigationServices.ClosePopupPage(true);
                 CommonMethods.ClearUserValues();
-                Application.Current.MainPage = new NavigationPage( new Authentification.LoginScreen());
+                Xamarin.Forms.Application.Current.MainPage = new NavigationPage( new Authentification.LoginScreen());
             }
             catch (Exception ex)
             {

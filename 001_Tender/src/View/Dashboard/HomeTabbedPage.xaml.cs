@@ -1,4 +1,3 @@
-using Tender.Hellper;
 using Tender.Model;
 using Tender.Model.Response;
 using Tender.View.Tenders;

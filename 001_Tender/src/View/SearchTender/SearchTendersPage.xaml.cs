@@ -15,6 +15,8 @@ namespace Tender.View.SearchTender
     {
         public SearchTendersPage()
         {
+            // Named elements such as viewSouthAfrica stay null until this call builds the XAML
+            // tree, so access them only after it.
             InitializeComponent();
             BindingContext = new SearchTendersViewModel();
 

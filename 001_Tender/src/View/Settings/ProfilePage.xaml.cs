@@ -1,10 +1,8 @@
 using Newtonsoft.Json;
 using System;
 using Tender.Common;
-using Tender.Data;
 using Tender.Model;
 using Tender.ViewModels;
-using Tender.Views.MasterDashboard;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Tender.Common;
-using Tender.Common.Interfaces;
 using Tender.Resources;
 using Tender.ViewModels;
 

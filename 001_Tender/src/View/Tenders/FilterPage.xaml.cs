@@ -8,8 +8,6 @@ using System;
 using Tender.Helpers;
 using Tender.Model;
 using Tender.Model.Request;
-using Tender.View.SuccessMessageBox;
-using Tender.ViewModel.ErrorMessageBox;
 using Tender.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using System.Linq;
 using Tender.Common;
 using Tender.Model.Response;
 using Tender.Resources;
-using Tender.View.TendersAndOpprtunites;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -8,6 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Tender.View.Tenders
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TendersDetailsPage : ContentPage
     {
         Label lblTitle;
@@ -62,7 +63,7 @@ namespace Tender.View.Tenders
                     // reach the title.
                     lblTitle = new Label { Text = string.Format("Tender {0}",                                    
                                                                 (BindingContext as TendersDetailViewModel).TenderID) ,
-                                           Style = (Style)Application.Current.Resources["LabelTitleStyle"],
+                                           Style = (Xamarin.Forms.Style)Application.Current.Resources["LabelTitleStyle"],
                                            TextColor = (Color)Application.Current.Resources["NvigationTitleColor"],
                                            FontSize = Device.GetNamedSize(NamedSize.Title, typeof(Label)),
                                            HorizontalTextAlignment= TextAlignment.Center,

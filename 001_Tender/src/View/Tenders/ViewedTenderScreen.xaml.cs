@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Tender.Common;
 using Tender.Model.Response;
-using Tender.View.LoginSignup;
 using Tender.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,0 +1,9 @@
+namespace Tender.Helpers
+{
+    /// <summary>
+    /// Enumerations of the tender pages.
+    /// </summary>
+    public static class TendersEnum
+    {
+    }
+}
