@@ -1,0 +1,84 @@
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Tender.Model.Request;
+using TextPlatform;
+using Xunit;
+
+namespace Tender.Tests
+{
+    /// <summary>
+    /// The app's tests share one phone and one back end, and run one at a time.
+    /// </summary>
+    [CollectionDefinition("App", DisableParallelization = true)]
+    public class AppCollection : ICollectionFixture<ApiServer>
+    {
+    }
+
+    /// <summary>
+    /// A user's hands on the phone stand-in: the app started as its program starts it, against the
+    /// back end started in this process, used through the elements' texts.
+    /// </summary>
+    public static class AppUser
+    {
+        /// <summary>
+        /// A fresh install: no stored values, then the app's start.
+        /// </summary>
+        public static string Start(ApiServer api)
+        {
+            Environment.SetEnvironmentVariable("TENDER_API_URL", api.BaseUrl);
+            Xamarin.Essentials.Preferences.Clear();
+            Phone.Init();
+            return Phone.Start();
+        }
+
+        public static string Tap(string text)
+        {
+            return Phone.Run("tap " + Phone.NumberOf(text));
+        }
+
+        public static string Type(string field, string text)
+        {
+            return Phone.Run("type " + Phone.NumberOf(field) + " " + text);
+        }
+
+        /// <summary>
+        /// A subscriber registered through the back end, marked paid by the test's own call.
+        /// </summary>
+        public static async Task Subscriber(ApiServer api, string username, bool paid)
+        {
+            var body = new RootRegistrationRequest
+            {
+                Subscriber = new RegistrationRequest
+                {
+                    UserName = username, Password = "Secret1!", FirstName = "Thandi", LastName = "Mokoena",
+                    Email = username + "@mail.example", Telephone = "0110000000", Cell = "0820000000",
+                    PostalAddress = "1 Main Road", PostalCode = "2000", CompanyName = "Mokoena Works",
+                    VarNumberOrIDNumber = "123", SubscriptionPackageTypeId = 1, IndustryTypes = "3,4",
+                    Regions = "3452", RegionsCountry = "209", KeyWords = "road"
+                }
+            };
+            using (var client = new HttpClient())
+            {
+                var reply = await client.PostAsync(api.BaseUrl + "subscribers/subscribe", new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
+                reply.EnsureSuccessStatusCode();
+            }
+            if (paid)
+            {
+                Assert.True(api.Store.MarkPaid(username));
+            }
+        }
+
+        /// <summary>
+        /// Logs in from the login screen.
+        /// </summary>
+        public static string LogIn(string username, string password = "Secret1!")
+        {
+            Type("Username", username);
+            Type("Password", password);
+            return Tap("Login");
+        }
+    }
+}
