@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Tender.Model.Request;
@@ -37,6 +38,15 @@ namespace Tender.Tests
         public static string Tap(string text)
         {
             return Phone.Run("tap " + Phone.NumberOf(text));
+        }
+
+        /// <summary>
+        /// Taps the button with this text (a tab or link of the same text may come first).
+        /// </summary>
+        public static string Press(string button)
+        {
+            var number = Regex.Match(Phone.Screen(), @"\[(\d+)\] Button """ + Regex.Escape(button) + @"""").Groups[1].Value;
+            return Phone.Run("tap " + number);
         }
 
         public static string Type(string field, string text)
@@ -78,7 +88,19 @@ namespace Tender.Tests
         {
             Type("Username", username);
             Type("Password", password);
-            return Tap("Login");
+            return Press("Login");
+        }
+
+        /// <summary>
+        /// A fresh start, a paid subscriber of this name, logged in on the dashboard.
+        /// </summary>
+        public static async Task<string> PaidUser(ApiServer api, string username)
+        {
+            Start(api);
+            await Subscriber(api, username, paid: true);
+            var home = LogIn(username);
+            Assert.Contains("== HomeScreen", home);
+            return home;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Tender.Tests
         [Fact]
         public async Task Calendar_MarksClosingDays_AMarkedDayListsItsTenders_AnEmptyDayDoesNothing()
         {
-            await LogIn("cep_closing");
+            await AppUser.PaidUser(api, "cep_closing");
             var closing = api.Store.StartDay.AddDays(21);
 
             var screen = AppUser.Tap("Calendar");
@@ -43,7 +43,7 @@ namespace Tender.Tests
         [Fact]
         public async Task Calendar_InspectionTab_MarksInspectionDaysAndATapListsThem()
         {
-            await LogIn("cep_inspection");
+            await AppUser.PaidUser(api, "cep_inspection");
             var inspection = api.Store.StartDay.AddDays(7);
             AppUser.Tap("Calendar");
 
@@ -58,7 +58,7 @@ namespace Tender.Tests
         [Fact]
         public async Task NoClosingDateLink_ListsTheUsersTendersWithoutAClosingDate()
         {
-            await LogIn("cep_noclosing");
+            await AppUser.PaidUser(api, "cep_noclosing");
             await Post("tenderBox/add", new { TenderID = 30113, UserID = LocalStorage.GetValue("UserId", 0), ALUID = LocalStorage.GetValue("ALUID", 0) });
             AppUser.Tap("Calendar");
 
@@ -72,7 +72,7 @@ namespace Tender.Tests
         [Fact]
         public async Task NoInspectionDateLink_WithNoneShowsTheServersMessageAndClosesThePage()
         {
-            await LogIn("cep_noinspection");
+            await AppUser.PaidUser(api, "cep_noinspection");
             AppUser.Tap("Calendar");
             AppUser.Tap("By Inspection Date");
 
@@ -87,7 +87,7 @@ namespace Tender.Tests
         [Fact]
         public async Task DailyEmail_DisplayListsTheDaysTenders_SavesAndOpensOne_AndSendMailsThem()
         {
-            await LogIn("cep_daily");
+            await AppUser.PaidUser(api, "cep_daily");
             AppUser.Tap("Settings");
             var screen = AppUser.Tap("Daily Email");
             var yesterday = DateTime.Now.AddDays(-1);
@@ -112,7 +112,7 @@ namespace Tender.Tests
         [Fact]
         public async Task DailyEmail_DatePickerAllowsNothingAfterYesterday_AndAnEmptyDayShowsTheServersMessage()
         {
-            await LogIn("cep_dailyempty");
+            await AppUser.PaidUser(api, "cep_dailyempty");
             AppUser.Tap("Settings");
             AppUser.Tap("Daily Email");
             var yesterday = DateTime.Now.AddDays(-1);
@@ -137,7 +137,7 @@ namespace Tender.Tests
         [Fact]
         public async Task Preferences_SaveStoresCategoriesKeywordsAndOptions_AndTheDashboardFollows()
         {
-            var home = await LogIn("cep_prefs");
+            var home = await AppUser.PaidUser(api, "cep_prefs");
             Assert.Matches(@"Open\s+1\b", home);
             AppUser.Tap("Settings");
             AppUser.Tap("Tech Prefs");
@@ -170,7 +170,7 @@ namespace Tender.Tests
         [Fact]
         public async Task Preferences_KeywordPopupRefusesEmptyAndRepeated_AndCancelLeavesThem()
         {
-            await LogIn("cep_prefscancel");
+            await AppUser.PaidUser(api, "cep_prefscancel");
             AppUser.Tap("Update Tender Lead Preferences");
             Phone.Run("tap " + After("Key Words", "(tap)"));
             Assert.Contains("Please Enter Atleast One Keyword", AppUser.Tap("Add"));
@@ -194,7 +194,7 @@ namespace Tender.Tests
         [Fact]
         public async Task SearchProfile_OptionsSaveAsksANameAndSavesTheForm()
         {
-            await LogIn("cep_saveprofile");
+            await AppUser.PaidUser(api, "cep_saveprofile");
             AppUser.Tap("Search");
             AppUser.Type("Enter Keywords", "water");
             AppUser.Tap("Saved Profile");
@@ -210,7 +210,7 @@ namespace Tender.Tests
         [Fact]
         public async Task SearchProfile_EmptyNameShowsTheAppsMessage_ATakenNameTheServers()
         {
-            await LogIn("cep_profilename");
+            await AppUser.PaidUser(api, "cep_profilename");
             AppUser.Tap("Search");
             AppUser.Tap("Saved Profile");
             AppUser.Tap("Save Search Profile");
@@ -230,7 +230,7 @@ namespace Tender.Tests
         [Fact]
         public async Task SavedProfiles_ListedOnTheDashboardAndFromLoad_ATapFillsTheSearchForm_AndSearchRunsIt()
         {
-            await LogIn("cep_profiles");
+            await AppUser.PaidUser(api, "cep_profiles");
             await Post("subscribers/savesearchprofile", new
             {
                 ProfileName = "Water 28 days", Scope = "south-africa", Keywords = "water", TenderStatus = "all tenders", Days = 28,
@@ -257,20 +257,6 @@ namespace Tender.Tests
             Assert.Contains("PLK/WS/2026/21", screen);
         }
 
-        private async Task<string> LogIn(string username)
-        {
-            AppUser.Start(api);
-            await AppUser.Subscriber(api, username, paid: true);
-            var screen = AppUser.LogIn(username);
-            if (screen.Contains("== LoginScreen"))
-            {
-                // The Login tab comes before the Login button by text.
-                screen = Phone.Run("tap " + (Phone.NumberOf("Forgot Password") + 1));
-            }
-
-            Assert.Contains("== HomeScreen", screen);
-            return screen;
-        }
 
         private static string PickDay(DateTime day)
         {

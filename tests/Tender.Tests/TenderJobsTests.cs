@@ -87,13 +87,13 @@ namespace Tender.Tests
             AppUser.Type("Client", "Roads");
             AppUser.Type("Tender ID", "30101");
 
-            var list = Press("Search");
+            var list = AppUser.Press("Search");
             Assert.Equal(1, Rows(list));
             Assert.Contains("GDRT/2026/014", list);
 
             var reset = Phone.Run("back");
             Assert.Contains("Gauteng", reset);
-            reset = Press("Reset");
+            reset = AppUser.Press("Reset");
             Assert.DoesNotContain("Gauteng", reset);
             Assert.DoesNotContain("Civil", reset);
             Assert.Contains("Picker: Open Tenders", reset);
@@ -109,13 +109,13 @@ namespace Tender.Tests
             AppUser.Tap("Select");
             AppUser.Tap("Kenya");
             AppUser.Tap("Done");
-            var list = Press("Search");
+            var list = AppUser.Press("Search");
 
             Assert.Contains("Kenya", list);
             Assert.Contains("KURA/DEV/2026/045", list);
             Assert.DoesNotContain("GDRT/2026/014", list);
             Phone.Run("back");
-            Assert.DoesNotContain("Kenya", Press("Reset"));
+            Assert.DoesNotContain("Kenya", AppUser.Press("Reset"));
         }
 
         [Fact]
@@ -147,7 +147,7 @@ namespace Tender.Tests
             Phone.Run("check 7");
             Phone.Run("check 10");
             Phone.Run("check 4");
-            var list = Press("Apply");
+            var list = AppUser.Press("Apply");
 
             Assert.Contains("Image filter_h.png", list);
             var dates = Regex.Matches(list, @"Closing Date\s+(20\d\d-\d\d-\d\d)").Select(m => m.Groups[1].Value).ToList();
@@ -155,11 +155,11 @@ namespace Tender.Tests
             Assert.Equal(dates.OrderBy(d => d), dates);
 
             AppUser.Tap("Filter");
-            var form = Press("Clear");
+            var form = AppUser.Press("Clear");
             Assert.Contains("[2] RadioButton (o)", form);
             Assert.Contains("[6] RadioButton (o)", form);
             Pick("Last 90 Days", "Last 28 Days");
-            Assert.InRange(Rows(Press("Apply")), Rows(list) + 1, all);
+            Assert.InRange(Rows(AppUser.Press("Apply")), Rows(list) + 1, all);
         }
 
         [Fact]
@@ -186,15 +186,15 @@ namespace Tender.Tests
         {
             await LogIn();
             var list = AppUser.Tap("Civil");
-            Assert.Contains("Tender added to your saved tenders", Press("folderplus.png"));
+            Assert.Contains("Tender added to your saved tenders", AppUser.Press("folderplus.png"));
             Assert.Contains("folder_tender_ic_s_9_h.png", Phone.Run("ok"));
 
             AppUser.Tap("GDRT/2026/014");
-            Assert.Contains("Tender is already added to saved", Press("Save"));
+            Assert.Contains("Tender is already added to saved", AppUser.Press("Save"));
             Phone.Run("ok");
             Phone.Run("back");
             AppUser.Tap("BCMM/WWTW/2026/07");
-            Assert.Contains("Tender added to your saved tenders", Press("Save"));
+            Assert.Contains("Tender added to your saved tenders", AppUser.Press("Save"));
         }
 
         [Fact]
@@ -209,9 +209,9 @@ namespace Tender.Tests
 
             var box = Tab("Saved");
             Assert.Equal(11, Rows(box));
-            Assert.Contains("Are you sure you want to delete", Press("delete.png"));
+            Assert.Contains("Are you sure you want to delete", AppUser.Press("delete.png"));
             Assert.Equal(11, Rows(Phone.Run("choose No")));
-            Press("delete.png");
+            AppUser.Press("delete.png");
             Assert.Contains("Tender removed from your saved tenders", Phone.Run("choose Yes"));
             Assert.Equal(10, Rows(Phone.Run("ok")));
         }
@@ -223,7 +223,7 @@ namespace Tender.Tests
             AppUser.Tap("Civil");
             AppUser.Tap("GDRT/2026/014");
 
-            Assert.Contains("printed: Tender_30101.pdf", Press("Print"));
+            Assert.Contains("printed: Tender_30101.pdf", AppUser.Press("Print"));
         }
 
         [Fact]
@@ -232,15 +232,15 @@ namespace Tender.Tests
             await LogIn();
             AppUser.Tap("Civil");
             AppUser.Tap("GDRT/2026/014");
-            Press("Email");
+            AppUser.Press("Email");
 
-            Assert.Contains("Email is required", Press("Send"));
+            Assert.Contains("Email is required", AppUser.Press("Send"));
             Phone.Run("ok");
             AppUser.Type("Email", "not-an-address");
-            Assert.Contains("Enter email address is invalid", Press("Send"));
+            Assert.Contains("Enter email address is invalid", AppUser.Press("Send"));
             Phone.Run("ok");
             AppUser.Type("Email", "me@mail.example");
-            var sent = Press("Send");
+            var sent = AppUser.Press("Send");
             Assert.Contains("Tender details sent to me@mail.example", sent);
             Assert.DoesNotContain("TenderDetailsByEmailPage", sent);
         }
@@ -251,16 +251,16 @@ namespace Tender.Tests
             await LogIn();
             AppUser.Tap("Civil");
             AppUser.Tap("GDRT/2026/014");
-            Press("Document Collection");
+            AppUser.Press("Document Collection");
 
-            Assert.Contains("toast: Email is required", Press("Submit"));
+            Assert.Contains("toast: Email is required", AppUser.Press("Submit"));
             AppUser.Type("Email", "me@mail.example");
             AppUser.Type("Cell no", "0821234567");
             Phone.Run("type " + Regex.Match(Phone.Screen(), @"\[(\d+)\] Editor").Groups[1].Value + " 1 Main Road, Pretoria");
             Pick("Payment Method", "Skynet Account");
-            Assert.Contains("toast: Please enter skynet Number", Press("Submit"));
+            Assert.Contains("toast: Please enter skynet Number", AppUser.Press("Submit"));
             AppUser.Type("Skynet Account No", "SKY123");
-            Assert.Contains("Document collection request submitted", Press("Submit"));
+            Assert.Contains("Document collection request submitted", AppUser.Press("Submit"));
             Assert.Contains("Tender 30101", Phone.Run("ok"));
         }
 
@@ -311,7 +311,7 @@ namespace Tender.Tests
             await LogIn();
             Tab("Search");
             AppUser.Type("Enter Keywords", "zzqxqz");
-            Assert.Contains("Message: No tenders found", Press("Search"));
+            Assert.Contains("Message: No tenders found", AppUser.Press("Search"));
             Phone.Run("ok");
             Assert.Contains("Message: You have no saved tenders", Tab("Saved"));
             Phone.Run("ok");
@@ -319,16 +319,9 @@ namespace Tender.Tests
             Assert.Contains("Message: You have not viewed any tenders yet", AppUser.Tap("View Tender"));
         }
 
-        private async Task<string> LogIn()
+        private Task<string> LogIn()
         {
-            var name = "tenderjobs" + Interlocked.Increment(ref users);
-            AppUser.Start(api);
-            await AppUser.Subscriber(api, name, paid: true);
-            AppUser.Type("Username", name);
-            AppUser.Type("Password", "Secret1!");
-            var home = Press("Login");
-            Assert.Contains("HomeScreen", home);
-            return home;
+            return AppUser.PaidUser(api, "tenderjobs" + Interlocked.Increment(ref users));
         }
 
         private async Task<string> AllTenders()
@@ -336,14 +329,9 @@ namespace Tender.Tests
             await LogIn();
             Tab("Search");
             Pick("Open Tenders", "All Tenders");
-            return Press("Search");
+            return AppUser.Press("Search");
         }
 
-        private static string Press(string button)
-        {
-            var number = Regex.Match(Phone.Screen(), @"\[(\d+)\] Button """ + Regex.Escape(button) + @"""").Groups[1].Value;
-            return Phone.Run("tap " + number);
-        }
 
         private static string Tab(string name)
         {

@@ -468,7 +468,9 @@ namespace Tender.View.Authentification
                 {
                     case "1":
 
-                        (this.BindingContext as LoginViewModel).isCountryVisible = false;
+                        // The country row belongs to package 1, so it shows while this button is
+                        // checked, whichever of the two buttons raises its event last.
+                        (this.BindingContext as LoginViewModel).isCountryVisible = (sender as Syncfusion.XForms.Buttons.SfRadioButton).IsChecked == true;
 
                         // Each radio button raises StateChanged when it is checked and also when
                         // it is unchecked. The unchecked call only clears this package's own flag,
@@ -500,9 +502,9 @@ namespace Tender.View.Authentification
                     }
                         break;
                     case "2":
-                        (this.BindingContext as LoginViewModel).isCountryVisible = true;
-                        // Country choice is shown for package 2 even when its button is being
-                        // unchecked. The handler for package 1 then hides it again.
+                        // The country row hides while package 2 is checked and shows again when
+                        // it is unchecked.
+                        (this.BindingContext as LoginViewModel).isCountryVisible = (sender as Syncfusion.XForms.Buttons.SfRadioButton).IsChecked != true;
                         if ((sender as Syncfusion.XForms.Buttons.SfRadioButton).IsChecked == false)
                         {
                             (this.BindingContext as LoginViewModel).IsTendersAfricapayment = false;
