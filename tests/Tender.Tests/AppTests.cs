@@ -68,8 +68,9 @@ namespace Tender.Tests
         public async Task HttpClientService_GivesNullWhenTheCallFails_AndShowsTheSessionExpiryOnce()
         {
             AppUser.Start(api);
-            var unreachable = new HttpClientService<Baseclass>("http://127.0.0.1:9/api/");
-            Assert.Null(await unreachable.PostAPIAsync("tenders/stats", new CommonRequestClass()));
+            ApiConfig.BaseUrl = "http://127.0.0.1:9/api/";
+            Assert.Null(await new HttpClientService<Baseclass>().PostAPIAsync("tenders/stats", new CommonRequestClass()));
+            ApiConfig.BaseUrl = api.BaseUrl;
 
             LocalStorage.AddValue("AccessToken", "not-issued");
             LocalStorage.AddValue("FirstName", "Thandi");
