@@ -20,5 +20,13 @@ namespace Rg.Plugins.Popup.Pages
             get => (ScaleAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        /// <summary>
+        /// False: the hardware back button closes the popup unless a popup overrides this.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
     }
 }

@@ -589,11 +589,8 @@ namespace TextPlatform
             var popups = PopupNavigation.Instance.PopupStack;
             if (popups.Count > 0)
             {
-                // Rg's PopupPage answers back with false (close) unless the app's popup overrides it.
-                var popup = popups[popups.Count - 1];
-                var handler = popup.GetType().GetMethod("OnBackButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null);
-                var overridden = handler != null && handler.DeclaringType != typeof(Page) && handler.DeclaringType != typeof(ContentPage);
-                if (!overridden || !popup.SendBackButtonPressed())
+                // The popup answers back with false (close) unless the app's popup overrides it.
+                if (!popups[popups.Count - 1].SendBackButtonPressed())
                 {
                     PopupNavigation.Instance.PopAsync();
                 }
