@@ -197,9 +197,7 @@ namespace Tender.Tests
         [Fact]
         public async Task ChangePassword_ChecksFields_ThenOnlyTheNewPasswordLogsIn()
         {
-            await AppUser.Subscriber(api, "pw_user", true);
-            AppUser.Start(api);
-            AppUser.LogIn("pw_user");
+            await AppUser.PaidUser(api, "pw_user");
             AppUser.Tap("Settings");
             AppUser.Tap("Change Password");
 
@@ -228,9 +226,7 @@ namespace Tender.Tests
         [Fact]
         public async Task Profile_ShowsTheStoredProfile_SavesEdits_ChecksFields()
         {
-            await AppUser.Subscriber(api, "profile_user", true);
-            AppUser.Start(api);
-            AppUser.LogIn("profile_user");
+            await AppUser.PaidUser(api, "profile_user");
             AppUser.Tap("Settings");
             var screen = AppUser.Tap("Profile");
             Assert.Contains("Entry \"Company Name\": Mokoena Works", screen);
@@ -251,9 +247,7 @@ namespace Tender.Tests
         [Fact]
         public async Task Support_SendsTheQuery_AndHandsCallAndEmailToTheDevice()
         {
-            await AppUser.Subscriber(api, "support_user", true);
-            AppUser.Start(api);
-            AppUser.LogIn("support_user");
+            await AppUser.PaidUser(api, "support_user");
             AppUser.Tap("Settings");
             AppUser.Tap("Support");
 
@@ -271,9 +265,7 @@ namespace Tender.Tests
         [Fact]
         public async Task InfoPages_OpenTheirPage()
         {
-            await AppUser.Subscriber(api, "info_user", true);
-            AppUser.Start(api);
-            AppUser.LogIn("info_user");
+            await AppUser.PaidUser(api, "info_user");
             AppUser.Tap("Settings");
             foreach (var (row, page) in new[] { ("About", "about-us"), ("How It Works?", "how-our-service-works"), ("FAQ's", "faq"), ("Terms & Condition", "terms-and-conditions"), ("Privacy Policy", "privacy-policy") })
             {
@@ -287,9 +279,7 @@ namespace Tender.Tests
         [Fact]
         public async Task LogOut_NoKeepsTheUserIn_YesClearsAndShowsLogin()
         {
-            await AppUser.Subscriber(api, "logout_user", true);
-            AppUser.Start(api);
-            AppUser.LogIn("logout_user");
+            await AppUser.PaidUser(api, "logout_user");
             AppUser.Tap("Settings");
 
             AppUser.Tap("Logout");
@@ -305,9 +295,7 @@ namespace Tender.Tests
         [Fact]
         public async Task SessionExpiry_UnknownTokenLeadsToTheLoginScreen()
         {
-            await AppUser.Subscriber(api, "expired_user", true);
-            AppUser.Start(api);
-            AppUser.LogIn("expired_user");
+            await AppUser.PaidUser(api, "expired_user");
             AppUser.Tap("Settings");
             LocalStorage.AddValue("AccessToken", "never-issued");
 

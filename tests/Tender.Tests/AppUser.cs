@@ -70,14 +70,22 @@ namespace Tender.Tests
                     Regions = "3452", RegionsCountry = "209", KeyWords = "road"
                 }
             };
-            using (var client = new HttpClient())
-            {
-                var reply = await client.PostAsync(api.BaseUrl + "subscribers/subscribe", new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
-                reply.EnsureSuccessStatusCode();
-            }
+            await Post(api, "subscribers/subscribe", body);
             if (paid)
             {
                 Assert.True(api.Store.MarkPaid(username));
+            }
+        }
+
+        /// <summary>
+        /// Posts a body straight to the back end, as the app would, and expects Code 200.
+        /// </summary>
+        public static async Task Post(ApiServer api, string path, object body)
+        {
+            using (var client = new HttpClient())
+            {
+                var reply = await client.PostAsync(api.BaseUrl + path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
+                Assert.Contains("\"Code\":200", await reply.Content.ReadAsStringAsync());
             }
         }
 

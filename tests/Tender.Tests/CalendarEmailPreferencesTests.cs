@@ -1,11 +1,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Tender.Common;
 using TextPlatform;
 using Xunit;
@@ -59,7 +56,7 @@ namespace Tender.Tests
         public async Task NoClosingDateLink_ListsTheUsersTendersWithoutAClosingDate()
         {
             await AppUser.PaidUser(api, "cep_noclosing");
-            await Post("tenderBox/add", new { TenderID = 30113, UserID = LocalStorage.GetValue("UserId", 0), ALUID = LocalStorage.GetValue("ALUID", 0) });
+            await AppUser.Post(api, "tenderBox/add", new { TenderID = 30113, UserID = LocalStorage.GetValue("UserId", 0), ALUID = LocalStorage.GetValue("ALUID", 0) });
             AppUser.Tap("Calendar");
 
             var screen = AppUser.Tap("Tenders Closing Date");
@@ -231,7 +228,7 @@ namespace Tender.Tests
         public async Task SavedProfiles_ListedOnTheDashboardAndFromLoad_ATapFillsTheSearchForm_AndSearchRunsIt()
         {
             await AppUser.PaidUser(api, "cep_profiles");
-            await Post("subscribers/savesearchprofile", new
+            await AppUser.Post(api, "subscribers/savesearchprofile", new
             {
                 ProfileName = "Water 28 days", Scope = "south-africa", Keywords = "water", TenderStatus = "all tenders", Days = 28,
                 Regions = "", Categories = "", Countries = "", ContractNumber = "", Client = "", Page = 1,
@@ -283,15 +280,6 @@ namespace Tender.Tests
             var start = Array.FindIndex(lines, l => l.Trim().StartsWith(label, StringComparison.Ordinal));
             var found = lines.Skip(start + 1).Select(l => Regex.Match(l, @"\[(\d+)\] " + Regex.Escape(kind))).First(m => m.Success);
             return int.Parse(found.Groups[1].Value);
-        }
-
-        private async Task Post(string path, object body)
-        {
-            using (var client = new HttpClient())
-            {
-                var reply = await client.PostAsync(api.BaseUrl + path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
-                Assert.Contains("\"Code\":200", await reply.Content.ReadAsStringAsync());
-            }
         }
     }
 }
