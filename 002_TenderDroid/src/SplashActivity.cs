@@ -1,9 +1,11 @@
+using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using AndroidX.AppCompat.App;
 
 namespace Tender.Droid
 {
+    [Activity(MainLauncher = true, NoHistory = true)]
     public class SplashActivity : AppCompatActivity
     {
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)

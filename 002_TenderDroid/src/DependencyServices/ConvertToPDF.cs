@@ -8,6 +8,7 @@ using Plugin.CurrentActivity;
 using Tender.DependencyServices;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Tender.Droid.DependencyServices.ConvertToPDF))]
 namespace Tender.Droid.DependencyServices
 {
     public class ConvertToPDF : IConvertToPDF

@@ -1,6 +1,6 @@
 using Android.App;
 using Android.Util;
-using Firebase.Iid;
+using Firebase.Messaging;
 using System;
 using Tender.Common;
 using Tender.Configuration;
@@ -10,16 +10,17 @@ using Xamarin.Forms;
 
 namespace Tender.Droid.Push
 {
-    [Service]
-    [IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]
-    public class MyFirebaseIIDService : FirebaseInstanceIdService
+    /// <summary>
+    /// The token half of the push service: FCM hands a new token to the messaging service,
+    /// MyFirebaseMessagingService, which derives from this class.
+    /// </summary>
+    public class MyFirebaseIIDService : FirebaseMessagingService
     {
         const string TAG = "MyFirebaseIIDService";
         // The token is stored before sending so the request below can read it back from
         // LocalStorage.
-        public override void OnTokenRefresh()
+        public override void OnNewToken(string refreshedToken)
         {
-            var refreshedToken = FirebaseInstanceId.Instance.Token;
             LocalStorage.AddValue("DeviceID", refreshedToken);
             SendRegistrationToServer(refreshedToken);
         }
@@ -38,8 +39,8 @@ namespace Tender.Droid.Push
                         ALUID = LocalStorage.GetValue("ALUID", 0),
                         UserID = LocalStorage.GetValue("UserId", 0),
                         AppVersion = LocalStorage.GetValue("DeviceVersion", ""),
-                        DeviceToken = LocalStorage.GetValue("DeviceID", 0),
-                        Token = LocalStorage.GetValue("AccessToken", 0)
+                        DeviceToken = LocalStorage.GetValue("DeviceID", ""),
+                        Token = LocalStorage.GetValue("AccessToken", "")
                     };
                     var RsultAPI = await clientService.PostAPIAsync<RequestDeviceToken>("subscribers/DeviceTokenRefresh", objRequestDeviceToken);
 

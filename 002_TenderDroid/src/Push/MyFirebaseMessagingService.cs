@@ -11,7 +11,7 @@ namespace Tender.Droid.Push
 {
     [Service]
     [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
-    public class MyFirebaseMessagingService : FirebaseMessagingService
+    public class MyFirebaseMessagingService : MyFirebaseIIDService
     {
         public MyFirebaseMessagingService()
         {

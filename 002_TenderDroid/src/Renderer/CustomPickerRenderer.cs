@@ -16,9 +16,8 @@ using System.Linq;
 using AndroidX.AppCompat.Widget;
 using Android.Widget;
 using Android.Graphics;
-using FFImageLoading;
-using FFImageLoading.Forms;
 
+[assembly: ExportRenderer(typeof(CustomPicker), typeof(CustomPickerRenderer))]
 namespace Tender.Droid.Renderer
 {
     /// <summary>
@@ -26,7 +25,7 @@ namespace Tender.Droid.Renderer
     /// dialog with a plain item list. Styling and the click handler apply only when Image is
     /// non-empty.
     /// </summary>
-    public class CustomPickerRenderer : PickerRenderer
+    public class CustomPickerRenderer : Xamarin.Forms.Platform.Android.AppCompat.PickerRenderer
     {
         CustomPicker element;
         public CustomPickerRenderer() : base()

@@ -16,7 +16,7 @@ namespace Tender.Droid.Renderer
 
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<RadioButton> e)
         {
             base.OnElementChanged(e);
         }

@@ -7,7 +7,7 @@ using Tender.Droid.Renderer;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly:ResolutionGroupName("MyCompanyEffect")]
+[assembly:ResolutionGroupName("Xamarin")]
 [assembly: ExportEffect(typeof(ShowHidePassEffect), nameof(ShowHidePassEffect))]
 namespace Tender.Droid.Renderer
 {
