@@ -96,8 +96,8 @@ namespace TextPlatform
         }
 
         /// <summary>
-        /// What MainActivity does: points the app at TENDER_API_URL when set, creates the app and
-        /// starts it; then waits until idle and returns the screen.
+        /// What MainActivity does: points the app at TENDER_API_URL when set, stores the app's
+        /// version, creates the app and starts it; then waits until idle and returns the screen.
         /// </summary>
         public static string Start()
         {
@@ -123,6 +123,7 @@ namespace TextPlatform
                     Tender.Configuration.ApiConfig.BaseUrl = apiUrl;
                 }
 
+                Tender.Common.LocalStorage.AddValue("DeviceVersion", Xamarin.Essentials.AppInfo.VersionString);
                 var app = new Tender.App();
                 app.SendStart();
                 return true;
