@@ -27,6 +27,7 @@ namespace TextPlatform
         private static readonly object Subscriber = new object();
         private static List<Page> shownPages = new List<Page>();
         private static List<Target> targets = new List<Target>();
+        private static Action pull;
         private static MeterListener httpListener;
         private static long httpActive;
         private static string busyReasons = string.Empty;
@@ -203,8 +204,8 @@ namespace TextPlatform
         }
 
         /// <summary>
-        /// Runs one command (tap N, type N text, pick N item, check N, back, ok, cancel, choose text,
-        /// show), waits until idle and returns the screen.
+        /// Runs one command (tap N, type N text, pick N item, check N, pull, back, ok, cancel,
+        /// choose text, show), waits until idle and returns the screen.
         /// </summary>
         public static string Run(string command)
         {
@@ -321,6 +322,7 @@ namespace TextPlatform
                 }
 
                 targets = writer.Targets;
+                pull = writer.Pull;
                 return writer.ToString();
             });
         }
@@ -505,6 +507,8 @@ namespace TextPlatform
             {
                 case "back":
                     return Back();
+                case "pull":
+                    return Pull();
                 case "ok":
                     return Answer(null, true);
                 case "cancel":
@@ -517,7 +521,7 @@ namespace TextPlatform
                 case "check":
                     return Act(verb, rest);
                 default:
-                    return "unknown command; use tap N, type N text, pick N item, check N, back, ok, cancel, choose text, show, quit";
+                    return "unknown command; use tap N, type N text, pick N item, check N, pull, back, ok, cancel, choose text, show, quit";
             }
         }
 
@@ -578,6 +582,26 @@ namespace TextPlatform
                     target.Check();
                     return null;
             }
+        }
+
+        /// <summary>
+        /// What the list and refresh view renderers do when the user pulls the list down.
+        /// </summary>
+        private static string Pull()
+        {
+            if (Dialogs.Count > 0)
+            {
+                return "a dialog is open: answer it with ok, cancel or choose TEXT";
+            }
+
+            Screen(null);
+            if (pull == null)
+            {
+                return "nothing on the screen can be pulled down to refresh";
+            }
+
+            pull();
+            return null;
         }
 
         private static string Back()

@@ -41,6 +41,11 @@ namespace TextPlatform
         /// </summary>
         public List<Target> Targets { get; } = new List<Target>();
 
+        /// <summary>
+        /// What pulling down the first refreshable list or refresh view on the screen does, or null.
+        /// </summary>
+        public Action Pull { get; private set; }
+
         /// <inheritdoc/>
         public override string ToString() => _text.ToString();
 
@@ -315,6 +320,11 @@ namespace TextPlatform
                     WriteCalendar(calendar, tap, enabled);
                     return;
                 case ListView list:
+                    if (Pull == null && list.IsPullToRefreshEnabled && list.RefreshAllowed)
+                    {
+                        Pull = list.SendRefreshing;
+                    }
+
                     WriteList(list);
                     return;
                 case ItemsView items:
@@ -325,6 +335,11 @@ namespace TextPlatform
             if (element is ScrollView scroll)
             {
                 _scrollViews.Add(scroll);
+            }
+
+            if (Pull == null && element is RefreshView refresh && enabled)
+            {
+                Pull = () => refresh.IsRefreshing = true;
             }
 
             IEnumerable<Element> children = Children(element);

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using TextPlatform;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Tender.Tests
@@ -126,9 +125,11 @@ namespace Tender.Tests
             Assert.Matches(@"GDRT/2026/014\s+\[\d+\] Button ""folder_arrow_h.png""[\s\S]*Rehabilitation of road D1234[\s\S]*CIDB Grading\s+7CE\s+Closing Date\s+20\d\d-", list);
 
             AppUser.Tap("GDRT/2026/014");
+            AppUser.Press("Save");
+            Phone.Run("ok");
             list = Phone.Run("back");
-            Assert.Matches(@"GDRT/2026/014\s+\S+ Button ""\S+""\s+\S+ Button ""\S+""\s+\S+ Button ""cirlergray", list);
-            Assert.Matches(@"GDRT/2026/014\s+\S+ Button ""\S+""\s+\S+ Button ""\S+""\s+\S+ Button ""cirlerblue", Pull());
+            Assert.Matches(@"GDRT/2026/014\s+\S+ Button ""\S+""\s+\S+ Button ""folderplus.png""\s+\S+ Button ""cirlergray", list);
+            Assert.Matches(@"GDRT/2026/014\s+\S+ Button ""\S+""\s+\S+ Button ""folder_tender_ic_s_9_h.png""\s+\S+ Button ""cirlerblue", Phone.Run("pull"));
 
             AppUser.Tap("Location");
             AppUser.Tap("South Africa");
@@ -352,20 +353,6 @@ namespace Tender.Tests
         private static int Rows(string screen)
         {
             return Regex.Matches(screen, @"\] \(item\)").Count;
-        }
-
-        /// <summary>
-        /// What the list renderer does when the user pulls the list down.
-        /// </summary>
-        private static string Pull()
-        {
-            Phone.Invoke(() => Find<ListView>(((NavigationPage)Application.Current.MainPage).CurrentPage).SendRefreshing());
-            return Phone.Run("show");
-        }
-
-        private static T Find<T>(Element element) where T : Element
-        {
-            return element as T ?? ((IElementController)element).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
         }
     }
 }
