@@ -66,6 +66,8 @@ namespace Tender.Tests
             TapRow("Civil");
             TapRow("Consultants");
             AppUser.Tap("Key Words");
+            Assert.Contains("Please Enter Atleast One Keyword", AppUser.Tap("Add"));
+            Phone.Run("ok");
             AddKeyword("road");
             screen = AddKeyword("bridge");
             Assert.Contains("bridge", screen);

@@ -131,6 +131,8 @@ namespace Tender.Tests
             Assert.Matches(@"GDRT/2026/014\s+\S+ Button ""\S+""\s+\S+ Button ""folderplus.png""\s+\S+ Button ""cirlergray", list);
             Assert.Matches(@"GDRT/2026/014\s+\S+ Button ""\S+""\s+\S+ Button ""folder_tender_ic_s_9_h.png""\s+\S+ Button ""cirlerblue", Phone.Run("pull"));
 
+            AppUser.Tap("Filter");
+            AppUser.Press("Apply");
             AppUser.Tap("Location");
             AppUser.Tap("South Africa");
             AppUser.Tap("Kenya");
@@ -138,6 +140,7 @@ namespace Tender.Tests
             Assert.Contains("Kenya", list);
             Assert.Contains("KURA/DEV/2026/045", list);
             Assert.DoesNotContain("GDRT/2026/014", list);
+            Assert.Contains("Image filter_h.png", list);
         }
 
         [Fact]

@@ -894,9 +894,7 @@ namespace Tender.ViewModels
         {
             try
             {
-                // Trim throws when Keyword is null, for example when nothing has been typed yet.
-                // The catch below only logs that, so the user sees no alert.
-                Keyword = Keyword.Trim();
+                Keyword = Keyword?.Trim();
                 if (string.IsNullOrWhiteSpace(Keyword))
                 {
                     AlertMessage.ShowOkAlert(Appresources.val_Keywords, Appresources.lbl_message);

@@ -510,6 +510,8 @@ namespace Tender.ViewModels
                              // "south-africa" scope set by the saved search.
                              objSearchTenders.Scope = "africa";
                              objSearchTenders.Countries = string.Join(",", arg.Select(x => x.Id));
+                             tenderFilterModelRequest.Scope = objSearchTenders.Scope;
+                             tenderFilterModelRequest.Countries = objSearchTenders.Countries;
                              TendersList.Clear();
                              await LoadTenders();
                              MessagingCenter.Unsubscribe<PickerPopupViewModel, List<CommonPickerModel>>(this, "CountrySelection");
