@@ -1,6 +1,5 @@
 // Stand-in for Acr.UserDialogs.UserDialogs and IUserDialogs: the dialogs the app shows.
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace Acr.UserDialogs
@@ -18,25 +17,14 @@ namespace Acr.UserDialogs
     /// </summary>
     public interface IUserDialogs
     {
-        void ShowLoading(string title = null, MaskType? maskType = null);
+        void ShowLoading(string title = null);
 
         void HideLoading();
 
-        Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null);
+        Task AlertAsync(string message, string title = null, string okText = null);
 
-        Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null);
+        Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null);
 
-        IDisposable Toast(string title, TimeSpan? dismissTimer = null);
-    }
-
-    /// <summary>
-    /// How the screen behind the loading indicator is covered.
-    /// </summary>
-    public enum MaskType
-    {
-        Black,
-        Gradient,
-        Clear,
-        None
+        IDisposable Toast(string title);
     }
 }

@@ -1,7 +1,6 @@
-// Stand-in for Acr.UserDialogs' platform implementation: it keeps the loading state and the last
+// Stand-in for Acr.UserDialogs' platform implementation: it keeps the loading state and raises each
 // toast for the screen, and asks alerts and confirms through the current page's DisplayAlert.
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -24,9 +23,7 @@ namespace Acr.UserDialogs
 
         public string LoadingTitle { get; private set; }
 
-        public string LastToast { get; private set; }
-
-        public void ShowLoading(string title = null, MaskType? maskType = null)
+        public void ShowLoading(string title = null)
         {
             LoadingTitle = title;
             IsLoading = true;
@@ -38,19 +35,18 @@ namespace Acr.UserDialogs
             LoadingTitle = null;
         }
 
-        public Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null)
+        public Task AlertAsync(string message, string title = null, string okText = null)
         {
             return Application.Current.MainPage.DisplayAlert(title, message, okText ?? DefaultOkText);
         }
 
-        public Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null)
+        public Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null)
         {
             return Application.Current.MainPage.DisplayAlert(title, message, okText ?? DefaultOkText, cancelText ?? DefaultCancelText);
         }
 
-        public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
+        public IDisposable Toast(string title)
         {
-            LastToast = title;
             ToastShown?.Invoke(title);
             return new ShownToast();
         }

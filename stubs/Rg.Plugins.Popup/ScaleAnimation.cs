@@ -33,9 +33,7 @@ namespace Rg.Plugins.Popup.Animations
     public enum MoveAnimationOptions
     {
         Center,
-        Left,
         Right,
-        Top,
         Bottom
     }
 }

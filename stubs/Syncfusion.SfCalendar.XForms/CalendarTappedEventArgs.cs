@@ -1,4 +1,4 @@
-// Stand-in for Syncfusion.SfCalendar.XForms.CalendarTappedEventArgs: the day a tap landed on.
+// Stand-in for Syncfusion.SfCalendar.XForms.CalendarTappedEventArgs: sent when a tap lands on a day.
 using System;
 
 namespace Syncfusion.SfCalendar.XForms
@@ -8,14 +8,5 @@ namespace Syncfusion.SfCalendar.XForms
     /// </summary>
     public class CalendarTappedEventArgs : EventArgs
     {
-        internal CalendarTappedEventArgs(DateTime day)
-        {
-            DateTime = day;
-        }
-
-        /// <summary>
-        /// The tapped day.
-        /// </summary>
-        public DateTime DateTime { get; }
     }
 }

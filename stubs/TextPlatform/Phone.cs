@@ -97,8 +97,9 @@ namespace TextPlatform
         }
 
         /// <summary>
-        /// What MainActivity does: points the app at TENDER_API_URL when set, stores the app's
-        /// version, creates the app and starts it; then waits until idle and returns the screen.
+        /// What MainActivity does: stores the app's version, creates the app and starts it, after
+        /// pointing the app at TENDER_API_URL when that is set (a setting of the phone stand-in
+        /// only); then waits until idle and returns the screen.
         /// </summary>
         public static string Start()
         {

@@ -24,7 +24,6 @@ namespace Xamarin.Essentials
     /// </summary>
     public enum BrowserLaunchMode
     {
-        SystemPreferred,
-        External
+        SystemPreferred
     }
 }

@@ -14,10 +14,6 @@ namespace Xamarin.Essentials
     /// </summary>
     public enum NetworkAccess
     {
-        Unknown,
-        None,
-        Local,
-        ConstrainedInternet,
         Internet
     }
 }

@@ -12,22 +12,6 @@ namespace Xamarin.Essentials
     {
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public static bool ContainsKey(string key)
-        {
-            lock (values)
-            {
-                return values.ContainsKey(key);
-            }
-        }
-
-        public static void Remove(string key)
-        {
-            lock (values)
-            {
-                values.Remove(key);
-            }
-        }
-
         public static void Clear()
         {
             lock (values)
@@ -43,10 +27,6 @@ namespace Xamarin.Essentials
         public static int Get(string key, int defaultValue) => Read(key, defaultValue);
 
         public static double Get(string key, double defaultValue) => Read(key, defaultValue);
-
-        public static float Get(string key, float defaultValue) => Read(key, defaultValue);
-
-        public static long Get(string key, long defaultValue) => Read(key, defaultValue);
 
         public static DateTime Get(string key, DateTime defaultValue) => Read(key, defaultValue);
 

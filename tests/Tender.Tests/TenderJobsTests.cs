@@ -177,7 +177,7 @@ namespace Tender.Tests
             Assert.Matches(@"CIDB Grading\s+7CE", details);
             Assert.Matches(@"Location\s+Gauteng", details);
             Assert.Contains("South Africa", details);
-            Assert.Matches(@"\(tap\) Civil", details);
+            Assert.Matches(@"(?m)^\s*Civil$", details);
             var before = details.Length;
             Assert.True(AppUser.Tap("Qualifying Criteria").Length > before);
             var views = int.Parse(Regex.Match(details, @"Tender Viewed\s+(\d+)").Groups[1].Value);

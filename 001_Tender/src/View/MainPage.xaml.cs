@@ -14,8 +14,6 @@ namespace Tender.View
         int step = 1;
         public MainPage()
         {
-            // Builds the controls declared in this page's XAML; named elements are null until it
-            // has run.
             InitializeComponent();
         }
 

@@ -5,6 +5,5 @@ namespace Tender.Model.PushNotifications
     /// </summary>
     public enum PushNotificationType
     {
-        None
     }
 }

@@ -502,8 +502,6 @@ namespace Tender.View.Authentification
                     }
                         break;
                     case "2":
-                        // The country row hides while package 2 is checked and shows again when
-                        // it is unchecked.
                         (this.BindingContext as LoginViewModel).isCountryVisible = (sender as Syncfusion.XForms.Buttons.SfRadioButton).IsChecked != true;
                         if ((sender as Syncfusion.XForms.Buttons.SfRadioButton).IsChecked == false)
                         {
@@ -645,7 +643,6 @@ namespace Tender.View.Authentification
                 {
                     Source = ImageSource.FromFile("close_s_15.png")
                 };
-                // Tapping the cross removes the chip's keyword through the page view model.
                 var removeTap = new TapGestureRecognizer();
                 removeTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.RemoveKeywordCommand", source: parentValues[0]));
                 removeTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));

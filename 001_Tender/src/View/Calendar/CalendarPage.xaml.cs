@@ -89,7 +89,7 @@ namespace Tender.View.Calendar
 
         }
 
-        async private void Calendar_SelectionChanged(object sender, Xamarin.Forms.SelectionChangedEventArgs e)
+        async private void Calendar_SelectionChanged(object sender, Syncfusion.SfCalendar.XForms.SelectionChangedEventArgs e)
         {
         }
 
