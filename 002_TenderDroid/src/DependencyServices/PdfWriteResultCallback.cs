@@ -56,8 +56,9 @@ namespace Tender.Droid.DependencyServices
                 PrintManager printManager = (PrintManager)CrossCurrentActivity.Current.Activity.GetSystemService(Android.Content.Context.PrintService);
                 printManager.Print(System.IO.Path.GetFileName(_pDFToHtml.AbsolutePath), _Adapter, null);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionHandler.LogException(ex);
             }
         }
         public override void OnWriteCancelled()

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Media;
 using Android.Util;
 using AndroidX.Core.App;
+using AndroidX.Core.Content;
 using Firebase.Messaging;
 using System.Collections;
 using System.Collections.Generic;
@@ -45,7 +46,7 @@ namespace Tender.Droid.Push
             var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.OneShot);
             var notificationBuilder = new NotificationCompat.Builder(global::Android.App.Application.Context, channelId)
                        .SetSmallIcon(2131165493)
-                       .SetColor(2131034159)
+                       .SetColor(ContextCompat.GetColor(this, 2131034159))
                       .SetExtras(intent.Extras)
                       .SetContentTitle(messageBody?.Title)
                       .SetContentText(messageBody?.Body)

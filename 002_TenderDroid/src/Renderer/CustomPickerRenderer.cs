@@ -46,6 +46,7 @@ namespace Tender.Droid.Renderer
                 // The 40 dp right padding keeps text clear of the icon layer. Left padding is 10
                 // dp only when ApplyLeftPadding is set.
                 this.Control.SetPadding(element.ApplyLeftPadding ? (int)DpToPixels(this.Context, Convert.ToSingle(10)) : 0, 0, (int)DpToPixels(this.Context, Convert.ToSingle(40)), 0);
+                this.Control.Click -= Control_Click;
                 this.Control.Click += Control_Click;
             }
 
@@ -54,7 +55,8 @@ namespace Tender.Droid.Renderer
         Xamarin.Forms.IElementController ElementController => base.Element as Xamarin.Forms.IElementController;
         protected override void Dispose(bool disposing)
         {
-            this.Control.Click -= Control_Click;
+            if (this.Control != null)
+                this.Control.Click -= Control_Click;
             base.Dispose(disposing);
         }
 
@@ -62,6 +64,9 @@ namespace Tender.Droid.Renderer
 
         void Control_Click(object sender, EventArgs e)
         {
+            // One list dialog at a time: a second tap while it is open does nothing.
+            if (_dialog != null)
+                return;
             var model = Element;
             using (var builder = new AlertDialog.Builder(Context))
             {

@@ -48,8 +48,9 @@ namespace Tender.Droid.Renderer
             {
                 var et = (EditText)v;
                 // Index 2 is the right-hand drawable. A release counts as an icon tap when it
-                // lands within that icon's width of the right edge.
-                if (e.RawX >= ((et.Right - et.GetCompoundDrawables()[2].Bounds.Width())))
+                // lands within that icon's width of the field's right edge, both in the field's
+                // own coordinates.
+                if (e.GetX() >= ((et.Width - et.GetCompoundDrawables()[2].Bounds.Width())))
                 {
                     // A null TransformationMethod means the text is visible, so this tap masks it
                     // and shows the closed icon.
