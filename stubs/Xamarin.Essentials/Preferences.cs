@@ -28,6 +28,10 @@ namespace Xamarin.Essentials
 
         public static double Get(string key, double defaultValue) => Read(key, defaultValue);
 
+        public static float Get(string key, float defaultValue) => Read(key, defaultValue);
+
+        public static long Get(string key, long defaultValue) => Read(key, defaultValue);
+
         public static DateTime Get(string key, DateTime defaultValue) => Read(key, defaultValue);
 
         public static void Set(string key, string value) => Write(key, value);

@@ -112,6 +112,8 @@ namespace Tender.Tests
             Assert.Equal("abc", LocalStorage.GetValue("AccessToken", string.Empty));
             Assert.Equal(0, LocalStorage.GetValue("ALUID", 0));
             Assert.False(LocalStorage.GetValue("IsActive", false));
+            LocalStorage.AddValue("Stamp", 5L);
+            Assert.Equal(5L, LocalStorage.GetValue("Stamp", 0L));
         }
 
         private static object Argument(Type type)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Tender.Configuration;
 using TextPlatform;
 using Xunit;
 
@@ -50,6 +51,13 @@ namespace Tender.Tests
                 Assert.Equal(int.Parse(Count(home, tile)), Rows(list));
                 home = Phone.Run("back");
             }
+
+            // With no back end the tile shows the error alone; its loader goes.
+            ApiConfig.BaseUrl = "http://127.0.0.1:9/api/";
+            var failed = Phone.Run("tap " + Regex.Match(home, @"\[(\d+)\] \(tap\)\s+Image \S+\s+Open\s").Groups[1].Value);
+            ApiConfig.BaseUrl = api.BaseUrl;
+            Assert.Contains("Some error has been to occur", failed);
+            Assert.DoesNotContain("*** loading", failed);
         }
 
         [Fact]
@@ -134,11 +142,13 @@ namespace Tender.Tests
             AppUser.Tap("Filter");
             AppUser.Press("Apply");
             AppUser.Tap("Location");
+            Phone.Run("back");
+            AppUser.Tap("Location");
             AppUser.Tap("South Africa");
             AppUser.Tap("Kenya");
             list = AppUser.Tap("Done");
             Assert.Contains("Kenya", list);
-            Assert.Contains("KURA/DEV/2026/045", list);
+            Assert.Single(Regex.Matches(list, "KURA/DEV/2026/045"));
             Assert.DoesNotContain("GDRT/2026/014", list);
             Assert.Contains("Image filter_h.png", list);
         }
@@ -146,6 +156,12 @@ namespace Tender.Tests
         [Fact]
         public async Task Filter_AppliesClearsAndShowsItIsOn()
         {
+            // A tile's list asks for 30 days, which the filter's day list lacks.
+            var home = await LogIn();
+            Phone.Run("tap " + Regex.Match(home, @"\[(\d+)\] \(tap\)\s+Image \S+\s+Open\s").Groups[1].Value);
+            AppUser.Tap("Filter");
+            Assert.Contains("Image filter_h.png", AppUser.Press("Apply"));
+
             var all = Rows(await AllTenders());
             AppUser.Tap("Filter");
             Phone.Run("check 7");

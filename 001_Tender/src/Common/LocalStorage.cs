@@ -56,8 +56,8 @@ namespace Tender.Common
     }
 
     /// <summary>
-    /// Only the type of the default matters; its value is ignored. For a float or long the result
-    /// is read as an int with 0, and an unrecognised type returns null.
+    /// Only the type of the default matters; its value is ignored. An unrecognised type returns
+    /// null.
     /// </summary>
     public static object GetValue(string key, object defaultvalue)
     {
@@ -66,9 +66,19 @@ namespace Tender.Common
         return Preferences.Get(key, string.Empty);
       }
 
-      if (defaultvalue is int || defaultvalue is float || defaultvalue is long)
+      if (defaultvalue is int)
       {
         return Preferences.Get(key, 0);
+      }
+
+      if (defaultvalue is float)
+      {
+        return Preferences.Get(key, 0f);
+      }
+
+      if (defaultvalue is long)
+      {
+        return Preferences.Get(key, 0L);
       }
 
       if (defaultvalue is double)

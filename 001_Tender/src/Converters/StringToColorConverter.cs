@@ -5,17 +5,18 @@ using Xamarin.Forms;
 namespace Tender.Converters
 {
     /// <summary>
-    /// Turns a colour name or hex string into a Color; a null value throws.
+    /// Turns a colour name or hex string into a Color; a null value gives the default colour.
     /// </summary>
     public class StringToColorConverter : IValueConverter
     {
         public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
-            switch (value.ToString())
+            switch (value?.ToString())
             {
-                // "Red" maps to Color.Default, not to red.
-                case "Red":
+                case null:
                     return Color.Default;
+                case "Red":
+                    return Color.Red;
                 case "Accent":
                     return Color.Accent;
                 default:

@@ -18,8 +18,8 @@ namespace Tender.Converters
                 return "";
             }
             // The tests use the absolute duration, but the numbers printed are the signed parts.
-            // For example, 2m 5s gives "2 m, 5 s"; 1m 0s gives "1 , 0s"; 0m 1s gives "0m1 ".
-            string sfinal = string.Format("{0}{1}", (span.Duration().Minutes > 0 ? string.Format("{0:0} {1}, ", span.Minutes, span.Minutes == 1 ? String.Empty : "m") : "0m"), (span.Duration().Seconds > 0 ? string.Format("{0:0} {1}", span.Seconds, span.Seconds <= 1 ? String.Empty : "s") : "0s"));
+            // For example, 2m 5s gives "2 m, 5 s"; 1m 0s gives "1 m, 0s"; 0m 1s gives "0m1 s".
+            string sfinal = string.Format("{0}{1}", (span.Duration().Minutes > 0 ? string.Format("{0:0} {1}, ", span.Minutes, "m") : "0m"), (span.Duration().Seconds > 0 ? string.Format("{0:0} {1}", span.Seconds, "s") : "0s"));
             // Trims a trailing ", " left when the minutes part ends the string.
             if (sfinal.EndsWith(", "))
                 sfinal = sfinal.Substring(0, sfinal.Length - 2);

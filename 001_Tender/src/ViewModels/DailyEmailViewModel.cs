@@ -314,7 +314,9 @@ namespace Tender.ViewModels
             {
                 // Subscribed before the popup opens, because the popup sends DateSelected only
                 // when Done is tapped. The handler unsubscribes after the first date, so a later
-                // DateSelected from another picker does not overwrite this one.
+                // DateSelected from another picker does not overwrite this one; one left by a
+                // popup closed without Done is dropped first.
+                MessagingCenter.Unsubscribe<DatePickerPopupVM, DateTime>(this, "DateSelected");
                 MessagingCenter.Subscribe<DatePickerPopupVM, DateTime>(this, "DateSelected", async (sender, arg) =>
                 {
                     SelectedDate = arg;

@@ -79,9 +79,8 @@ namespace Tender.ViewModels
             PageNumber = 1;
             TendersList = new CustomObservableCollection<TendersModel>();
             FilterCommand = new Command(FilterCall);
-            // Load-more reuses LoadTenders with the current PageNumber; no line shown here
-            // advances PageNumber, so each call sends the same page value.
-            LoadmoreCommand = new Command(async () => await LoadTenders());
+            // Load-more reuses LoadTenders with the PageNumber that the screen has just raised.
+            LoadmoreCommand = new Command(async () => { IsLoadingMore = true; await LoadTenders(); IsLoadingMore = false; });
             ListRefreshCommand = new Command(ListRefresh);
             cmdAddTenderBox = new Command(CallForAddtoTenderBox);
             DetailCommand = new Command(CallDetailCommand);
@@ -288,11 +287,11 @@ namespace Tender.ViewModels
                                 {
                                     // The item is looked up by ID in the current list; if a
                                     // refresh replaced the list and the ID is gone, FirstOrDefault
-                                    // returns null and the assignment throws into the catch. The
-                                    // local flags change only on code 200, but the server message
-                                    // is shown for any code.
-                                    TendersList.Where(a => a.ID == data.ID).FirstOrDefault().TenderSeletedSource = ImageSource.FromFile("folder_tender_ic_s_9_h.png");
-                                    TendersList.Where(a => a.ID == data.ID).FirstOrDefault().IsInTenderBox = true;
+                                    // returns null and no row changes. The local flags change
+                                    // only on code 200, but the server message is shown for any
+                                    // code.
+                                    TendersList.Where(a => a.ID == data.ID).FirstOrDefault()?.TenderSeletedSource = ImageSource.FromFile("folder_tender_ic_s_9_h.png");
+                                    TendersList.Where(a => a.ID == data.ID).FirstOrDefault()?.IsInTenderBox = true;
                                 }
                                 AlertMessage.ShowOkAlert(response.Message, Appresources.lbl_message);
                             }

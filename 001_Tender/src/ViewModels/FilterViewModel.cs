@@ -318,9 +318,9 @@ namespace Tender.ViewModels
                         IsCidbNo = true;
                     }
                     FilterModelRequest.Days = obj.Days;
-                    // This is null when the saved Days matches no Id in the list, for example 0 or
-                    // 30.
-                    SelectedCaptureDate = CapturedDateList.Where(a => a.Id == FilterModelRequest.Days).FirstOrDefault();
+                    // When the saved Days matches no Id in the list, for example 0 or 30, the
+                    // Yesterday default stays.
+                    SelectedCaptureDate = CapturedDateList.Where(a => a.Id == FilterModelRequest.Days).FirstOrDefault() ?? SelectedCaptureDate;
                     if (obj.OrderBy == 1)
                     {
                         FilterModelRequest.OrderBy = 1;

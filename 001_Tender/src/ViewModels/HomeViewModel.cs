@@ -472,6 +472,7 @@ namespace Tender.ViewModels
                         ALUID = LocalStorage.GetValue("ALUID", 0)
                     };
                     var response = await clientService.PostAPIAsync<RequestBaseClass>("subscribers/settings", request);
+                    AlertMessage.HideLoader();
                     if (response != null)
                     {
                         if (response.Code == 200)

@@ -94,7 +94,7 @@ namespace Tender.ViewModels
             TendersList = new CustomObservableCollection<TendersModel>();
             FilterCommand = new Command(FilterCall);
             // Loads with PageNumber as it is when the command runs.
-            LoadmoreCommand = new Command(async () => await LoadTenders());
+            LoadmoreCommand = new Command(async () => { IsLoadingMore = true; await LoadTenders(); IsLoadingMore = false; });
             ListRefreshCommand = new Command(ListRefresh);
             cmdAddTenderBox = new Command(CallForAddtoTenderBox);
             DetailCommand = new Command(CallDetailCommand);
@@ -369,10 +369,9 @@ namespace Tender.ViewModels
                                     if (res.Code == 200)
                                     {
                                         // Finds the row by ID, not by reference. If no row has
-                                        // that ID, FirstOrDefault gives null, and the exception
-                                        // goes to the catch alert.
-                                        TendersList.AsQueryable().Where(a => a.ID == data.ID).FirstOrDefault().TenderSeletedSource = "folder_tender_ic_s_9_h.png";
-                                        TendersList.AsQueryable().Where(a => a.ID == data.ID).FirstOrDefault().IsInTenderBox = true;
+                                        // that ID, FirstOrDefault gives null and nothing changes.
+                                        TendersList.AsQueryable().Where(a => a.ID == data.ID).FirstOrDefault()?.TenderSeletedSource = "folder_tender_ic_s_9_h.png";
+                                        TendersList.AsQueryable().Where(a => a.ID == data.ID).FirstOrDefault()?.IsInTenderBox = true;
                                     }
                                     AlertMessage.ShowOkAlert(res.Message, Appresources.lbl_message);
                                 }

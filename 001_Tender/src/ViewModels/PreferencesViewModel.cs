@@ -329,14 +329,13 @@ namespace Tender.ViewModels
                                 }
                                 if (!string.IsNullOrEmpty(objSettingsPrefResponse.Keywords))
                                 {
-                                    // Each keyword is trimmed for the list but appended untrimmed
-                                    // to KeywordsString. For "a, b" the list holds "b", while the
-                                    // string gets " b", giving "a,  b".
+                                    // Each keyword is trimmed for the list and for KeywordsString,
+                                    // so "a, b" is saved again as "a, b".
                                     var KwIds = objSettingsPrefResponse.Keywords.Split(',').Select(n => Convert.ToString(n)).ToArray();
                                     for (int i = 0; i < KwIds.Count(); i++)
                                     {
                                         KeywordsList.Add(KwIds[i].Trim());
-                                        KeywordsString = KeywordsString + KwIds.ElementAt(i) + ", ";
+                                        KeywordsString = KeywordsString + KwIds.ElementAt(i).Trim() + ", ";
                                     }
                                     if (KeywordsString.Contains(","))
                                     {

@@ -54,7 +54,7 @@ namespace Tender.ViewModels
         {
             PageNumber = 1;
             TendersList = new CustomObservableCollection<TendersModel>();
-            LoadmoreCommand = new Command(async () => { await LoadTenders(); });
+            LoadmoreCommand = new Command(async () => { IsLoadingMore = true; await LoadTenders(); IsLoadingMore = false; });
             ListRefreshCommand = new Command(ListRefresh);
             cmdDelete = new Command(CallForDeleteTenderBox);
             cmdDetail = new Command(CallForcmdDetail);

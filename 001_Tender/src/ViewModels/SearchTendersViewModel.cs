@@ -530,12 +530,13 @@ namespace Tender.ViewModels
                         SelectedCategory = new CustomObservableCollection<CommonPickerModel>(CategoryList.Where(x => categories.Contains(x.Id.ToString())).ToList());
                         SelectedRegion = new CustomObservableCollection<CommonPickerModel>(RegionList.Where(x=>regions.Contains(x.Id.ToString())).ToList());
                         SelectedKeywordType = KeywordList.FirstOrDefault(x=>x.Id==objProfileDetail.KeywordType);
-                        // Only "open" and "closed" map to specific statuses; any other stored
-                        // value, including null, shows "All Tenders".
-                        SelectedStatus = objProfileDetail.TenderStatus == "open" ? "Open Tenders" : (objProfileDetail.TenderStatus == "closed" ? "Closed Tenders" : "All Tenders");
+                        // The first word of the stored status, "open" as well as the saved
+                        // "open tenders", picks it; any other stored value, including null, shows
+                        // "All Tenders".
+                        SelectedStatus = objProfileDetail.TenderStatus?.Split(' ')[0] == "open" ? "Open Tenders" : (objProfileDetail.TenderStatus?.Split(' ')[0] == "closed" ? "Closed Tenders" : "All Tenders");
                         // If the stored day count is not one of 1, 4, 7, 14, 28 or 90, the picker
-                        // is set to null.
-                        SelectedCaptureDate = CapturedDateList.FirstOrDefault(x => x.Id == objProfileDetail.Days);
+                        // shows the 90-day default.
+                        SelectedCaptureDate = CapturedDateList.FirstOrDefault(x => x.Id == objProfileDetail.Days) ?? CapturedDateList.Last();
                     }
                     else
                     {
@@ -546,15 +547,15 @@ namespace Tender.ViewModels
                         AfricaSelectedCategory = new CustomObservableCollection<CommonPickerModel>(CategoryList.Where(x => categories.Contains(x.Id.ToString())).ToList());
                         AfricaSelectedRegion = new CustomObservableCollection<CommonPickerModel>(CountryList.Where(x => countries.Contains(x.Id.ToString())).ToList());
                         AfricaSelectedKeywordType = KeywordList.FirstOrDefault(x => x.Id == objProfileDetail.KeywordType);
-                        AfricaSelectedStatus = objProfileDetail.TenderStatus == "open" ? "Open Tenders" : (objProfileDetail.TenderStatus == "closed" ? "Closed Tenders" : "All Tenders");
-                        AfricaSelectedCaptureDate = CapturedDateList.FirstOrDefault(x => x.Id == objProfileDetail.Days);
+                        AfricaSelectedStatus = objProfileDetail.TenderStatus?.Split(' ')[0] == "open" ? "Open Tenders" : (objProfileDetail.TenderStatus?.Split(' ')[0] == "closed" ? "Closed Tenders" : "All Tenders");
+                        AfricaSelectedCaptureDate = CapturedDateList.FirstOrDefault(x => x.Id == objProfileDetail.Days) ?? CapturedDateList.Last();
 
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ExceptionHandler.LogException(ex);
             }
         }
 

@@ -254,11 +254,9 @@ namespace Tender.ViewModels
                                     TenderObject.TenderSeletedSource = "folderplus.png";
                                 }
 
-                                // IndustryTypeID is split without a null check, so a tender with
-                                // no categories throws here and lands in the catch, which shows
-                                // the generic error even though TenderObject is already set and
-                                // ShowDetails stays false.
-                                var categories = TenderObject.IndustryTypeID.Split(',').ToList();
+                                // A tender with no categories (a null IndustryTypeID) gets an empty
+                                // category list.
+                                var categories = (TenderObject.IndustryTypeID ?? string.Empty).Split(',').ToList();
                                 // Matching compares the string form of each category Id against
                                 // the split tokens, so ids must arrive with no spaces: "3, 7"
                                 // yields the token " 7", which matches nothing.

@@ -127,10 +127,9 @@ namespace Tender.ViewModels
             TenderFilterSeletedSource = "filter.png";
             TendersList = new CustomObservableCollection<TendersModel>();
             FilterCommand = new Command(FilterCall);
-            // LoadTenders sends the current PageNumber. The shown code only ever sets PageNumber
-            // to 1, so any advance must happen elsewhere or load-more requests the same page
-            // again.
-            LoadmoreCommand = new Command(async () => await LoadTenders());
+            // LoadTenders sends the current PageNumber, which the list screen raises before
+            // load-more runs.
+            LoadmoreCommand = new Command(async () => { IsLoadingMore = true; await LoadTenders(); IsLoadingMore = false; });
             ListRefreshCommand = new Command(ListRefresh);
             cmdAddTenderBox = new Command(CallForAddtoTenderBox);
             DetailCommand = new Command(CallDetailCommand);
@@ -424,9 +423,9 @@ namespace Tender.ViewModels
                                 {
                                     // This looks up the row by ID in the current list. If the list
                                     // was replaced while the request was in flight, FirstOrDefault
-                                    // returns null and the catch shows the generic error.
-                                    TendersList.AsQueryable().Where(a => a.ID == TenderModel.ID).FirstOrDefault().TenderSeletedSource = "folder_tender_ic_s_9_h.png";
-                                    TendersList.AsQueryable().Where(a => a.ID == TenderModel.ID).FirstOrDefault().IsInTenderBox = true;
+                                    // returns null and no row changes.
+                                    TendersList.AsQueryable().Where(a => a.ID == TenderModel.ID).FirstOrDefault()?.TenderSeletedSource = "folder_tender_ic_s_9_h.png";
+                                    TendersList.AsQueryable().Where(a => a.ID == TenderModel.ID).FirstOrDefault()?.IsInTenderBox = true;
                                 }
                                 AlertMessage.ShowOkAlert(response.Message, Appresources.lbl_message);
                             }
@@ -488,8 +487,9 @@ namespace Tender.ViewModels
         {
             try
             {
-                // The handler unsubscribes only after a result arrives. If the popup closes
-                // without sending, the next tap subscribes again under the same key.
+                // The handler unsubscribes after a result arrives. If the popup closed without
+                // sending, the old subscription is dropped here, so one choice reloads once.
+                MessagingCenter.Unsubscribe<PickerPopupViewModel, List<CommonPickerModel>>(this, "CountrySelection");
                 MessagingCenter.Subscribe<PickerPopupViewModel, List<CommonPickerModel>>(this, "CountrySelection", async (sender, arg) =>
                          {
                              SelectedScopeList = new CustomObservableCollection<CommonPickerModel>(arg);

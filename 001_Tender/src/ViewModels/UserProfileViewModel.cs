@@ -395,19 +395,18 @@ namespace Tender.ViewModels
                     return;
                 }
                 // Trimming runs before validation so a value of only spaces fails the empty checks
-                // and trimmed text is what gets saved; any of these fields still null throws here
-                // and ends in the generic error alert.
-                FirstName = FirstName.Trim();
-                LastName = LastName.Trim();
-                Email = Email.Trim();
-                CompanyName = CompanyName.Trim();
-                Telephone = Telephone.Trim();
-                Cell = Cell.Trim();
-                PostalAddress = PostalAddress.Trim();
-                PostalCode = PostalCode.Trim();
-                BD_AccountsContactPerson = BD_AccountsContactPerson.Trim();
-                BD_Telephone = BD_Telephone.Trim();
-                BD_EmailAddress = BD_EmailAddress.Trim();
+                // and trimmed text is what gets saved; a null field stays null.
+                FirstName = FirstName?.Trim();
+                LastName = LastName?.Trim();
+                Email = Email?.Trim();
+                CompanyName = CompanyName?.Trim();
+                Telephone = Telephone?.Trim();
+                Cell = Cell?.Trim();
+                PostalAddress = PostalAddress?.Trim();
+                PostalCode = PostalCode?.Trim();
+                BD_AccountsContactPerson = BD_AccountsContactPerson?.Trim();
+                BD_Telephone = BD_Telephone?.Trim();
+                BD_EmailAddress = BD_EmailAddress?.Trim();
                 // Checks stop at the first failure and show one toast, in the order first name,
                 // last name, email, email format, company, cell, postal address; Telephone,
                 // PostalCode and the billing contact person are not required.
@@ -446,9 +445,9 @@ namespace Tender.ViewModels
                     AlertMessage.ShowToastMessage(Appresources.val_Address);
                     return;
                 }
-                // The billing email is optional: an empty value skips the format check, a
-                // non-empty one must be a valid address.
-                if (BD_EmailAddress != string.Empty)
+                // The billing email is optional: an empty or missing value skips the format check,
+                // a non-empty one must be a valid address.
+                if (!string.IsNullOrEmpty(BD_EmailAddress))
                 {
                     if (!Validations.IsEmailAddressValid(BD_EmailAddress))
                     {

@@ -57,7 +57,7 @@ namespace Tender.ViewModels
             PageNumber = 1;
             TendersList = new CustomObservableCollection<TendersModel>();
             FilterCommand = new Command(FilterCall);
-            LoadmoreCommand = new Command(async () => { await LoadTenders(); });
+            LoadmoreCommand = new Command(async () => { IsLoadingMore = true; await LoadTenders(); IsLoadingMore = false; });
             ListRefreshCommand = new Command(ListRefresh);
             cmdAddTenderBox = new Command(CallForAddtoTenderBox);
             DetailCommand = new Command(CallDetailCommand);
@@ -270,10 +270,10 @@ namespace Tender.ViewModels
                                 if (tenderCategory.Code == 200)
                                 {
                                     // The matching row in TendersList is looked up and updated so
-                                    // the icon changes in place; it fails if that row is no longer
-                                    // in the list, for instance after a refresh.
-                                    TendersList.Where(a => a.ID == Data.ID).FirstOrDefault().TenderSeletedSource = ImageSource.FromFile("folder_tender_ic_s_9_h.png");
-                                    TendersList.Where(a => a.ID == Data.ID).FirstOrDefault().IsInTenderBox = true;
+                                    // the icon changes in place; nothing changes if that row is no
+                                    // longer in the list, for instance after a refresh.
+                                    TendersList.Where(a => a.ID == Data.ID).FirstOrDefault()?.TenderSeletedSource = ImageSource.FromFile("folder_tender_ic_s_9_h.png");
+                                    TendersList.Where(a => a.ID == Data.ID).FirstOrDefault()?.IsInTenderBox = true;
                                 }
                                 // The server message is shown whether or not the add succeeded.
                                 AlertMessage.ShowOkAlert(tenderCategory.Message, Appresources.lbl_message);

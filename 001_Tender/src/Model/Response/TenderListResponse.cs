@@ -25,7 +25,7 @@ namespace Tender.Model.Response
         /// The setter replaces the escaped quote sequence with a real double quote before storing;
         /// a null value throws here, because Replace is called on it.
         /// </summary>
-        public string Description { get { return _Description; } set { if (_Description != value) { value = value.Replace("\\\\u022", "\""); _Description = value; OnPropertyChanged("Description"); } } }
+        public string Description { get { return _Description; } set { if (_Description != value) { value = value.Replace("\\\\u0022", "\""); _Description = value; OnPropertyChanged("Description"); } } }
         public string CIDB { get; set; }
         public string Countries { get; set; }
         public bool IsClosed { get; set; }

@@ -85,7 +85,7 @@ namespace Tender.View.Calendar
                 // and more pages remain; PageNumber is bumped before LoadmoreCommand runs so the
                 // command fetches the new page. An empty TendersList makes Last() throw, which the
                 // catch logs.
-                if (((NocloSingDateTenderViewModel)BindingContext).TendersList.ToList().Last().ID == currentitem.ID && ((NocloSingDateTenderViewModel)BindingContext).TotalPages > ((NocloSingDateTenderViewModel)BindingContext).PageNumber)
+                if (((NocloSingDateTenderViewModel)BindingContext).TendersList.ToList().Last().ID == currentitem.ID && ((NocloSingDateTenderViewModel)BindingContext).TotalPages > ((NocloSingDateTenderViewModel)BindingContext).PageNumber && !((NocloSingDateTenderViewModel)BindingContext).IsLoadingMore)
                 {
                     ((NocloSingDateTenderViewModel)BindingContext).PageNumber = ((NocloSingDateTenderViewModel)BindingContext).PageNumber + 1;
                     ((NocloSingDateTenderViewModel)BindingContext).LoadmoreCommand.Execute(null);

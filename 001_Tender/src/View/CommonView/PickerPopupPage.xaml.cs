@@ -51,7 +51,7 @@ namespace Tender.View.CommonView
                     {
                         // Ticking an ordinary entry clears the "all" entry, so the two never stay
                         // ticked together.
-                        var allItem = (this.BindingContext as PickerPopupViewModel).ListItems.FirstOrDefault(x => x.Name.ToLower().StartsWith("all "));
+                        var allItem = (this.BindingContext as PickerPopupViewModel).ListItems.FirstOrDefault(x => x.Name.ToLower().StartsWith("all ") && (!x.Name.ToLower().StartsWith("all countries") || x.Id == 0));
                         if (allItem != null)
                         {
                             allItem.IsSelected = false;

@@ -25,7 +25,7 @@ namespace Tender.View.SearchTender
 
         /// <summary>
         /// Any scope other than "south-africa" selects the continent-wide view. A null argument or
-        /// null Scope throws here, and the empty catch swallows it, so no profile data is applied.
+        /// null Scope throws here, and the catch logs it, so no profile data is applied.
         /// </summary>
         public void SetSearchProfile(TenderProfileDetailResponse arg)
         {
@@ -54,9 +54,9 @@ namespace Tender.View.SearchTender
                 }
                 (BindingContext as SearchTendersViewModel).SetProfileData(arg);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ExceptionHandler.LogException(ex);
             }
         }
 

@@ -68,11 +68,11 @@ namespace Tender.View.Settings
             try
             {
                 var item = e.Item as Model.Response.TendersModel;
-                // Pages only when the item just shown is the last one loaded and more pages
-                // remain. PageNumber is raised before LoadmoreCommand runs, so the command reads
-                // the next page. An empty TendersList makes Last() throw, which the catch below
-                // logs.
-                if ((((DailyEmailsTenderVM)BindingContext).TendersList.ToList()).Last().ID == item.ID && ((DailyEmailsTenderVM)BindingContext).TotalPages > ((DailyEmailsTenderVM)BindingContext).PageNumber)
+                // Pages only when the item just shown is the last one loaded, more pages remain
+                // and no page is loading. PageNumber is raised before LoadmoreCommand runs, so the
+                // command reads the next page. An empty TendersList makes Last() throw, which the
+                // catch below logs.
+                if ((((DailyEmailsTenderVM)BindingContext).TendersList.ToList()).Last().ID == item.ID && ((DailyEmailsTenderVM)BindingContext).TotalPages > ((DailyEmailsTenderVM)BindingContext).PageNumber && !((DailyEmailsTenderVM)BindingContext).IsLoadingMore)
                 {
                     ((DailyEmailsTenderVM)BindingContext).PageNumber = ((DailyEmailsTenderVM)BindingContext).PageNumber + 1;
                     ((DailyEmailsTenderVM)BindingContext).LoadmoreCommand.Execute(null);

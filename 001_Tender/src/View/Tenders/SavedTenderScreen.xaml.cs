@@ -64,7 +64,7 @@ namespace Tender.View.Tenders
                     // Only when the last row appears and pages remain: PageNumber is raised before
                     // LoadmoreCommand runs, so the command sees the next page (for example, going
                     // from 1 to 2 when TotalPages is 3).
-                    if (((ViewModels.SavedTendersModel)BindingContext).TotalPages > ((ViewModels.SavedTendersModel)BindingContext).PageNumber)
+                    if (((ViewModels.SavedTendersModel)BindingContext).TotalPages > ((ViewModels.SavedTendersModel)BindingContext).PageNumber && !((ViewModels.SavedTendersModel)BindingContext).IsLoadingMore)
                     {
                         ((ViewModels.SavedTendersModel)BindingContext).PageNumber = ((ViewModels.SavedTendersModel)BindingContext).PageNumber + 1;
                         ((ViewModels.SavedTendersModel)BindingContext).LoadmoreCommand.Execute(null);

@@ -61,7 +61,7 @@ namespace Tender.View.Tenders
                 {
                     // Stops paging once PageNumber reaches TotalPages, e.g. with 3 pages nothing
                     // loads after page 3.
-                    if ((this.BindingContext as TendersViewModel).TotalPages > (this.BindingContext as TendersViewModel).PageNumber)
+                    if ((this.BindingContext as TendersViewModel).TotalPages > (this.BindingContext as TendersViewModel).PageNumber && !(this.BindingContext as TendersViewModel).IsLoadingMore)
                     {
                         (this.BindingContext as TendersViewModel).PageNumber = (this.BindingContext as TendersViewModel).PageNumber + 1;
                         (this.BindingContext as TendersViewModel).LoadmoreCommand.Execute(null);

@@ -66,7 +66,7 @@ namespace Tender.View.Tenders
                 // pages remain, e.g. PageNumber 2 of TotalPages 3 bumps to 3 before
                 // LoadmoreCommand runs. An empty list makes Last() throw, which the catch
                 // swallows.
-                if (((ViewedTendersViewModel)this.BindingContext).TendersList.ToList().Last().ID == currentItem.ID && ((ViewedTendersViewModel)this.BindingContext).TotalPages > ((ViewedTendersViewModel)this.BindingContext).PageNumber)
+                if (((ViewedTendersViewModel)this.BindingContext).TendersList.ToList().Last().ID == currentItem.ID && ((ViewedTendersViewModel)this.BindingContext).TotalPages > ((ViewedTendersViewModel)this.BindingContext).PageNumber && !((ViewedTendersViewModel)this.BindingContext).IsLoadingMore)
                 {
                     ((ViewedTendersViewModel)this.BindingContext).PageNumber = ((ViewedTendersViewModel)this.BindingContext).PageNumber + 1;
                     ((ViewedTendersViewModel)this.BindingContext).LoadmoreCommand.Execute(null);
