@@ -519,6 +519,10 @@ namespace Tender.ViewModels
                     List<string> regions = objProfileDetail.Regions.Split(',').ToList();
                     List<string> categories = objProfileDetail.Categories.Split(',').ToList();
                     List<string> countries = objProfileDetail.Countries.Split(',').ToList();
+                    // The first word of the stored status, "open" as well as the saved "open
+                    // tenders", picks it; any other stored value, including null, shows "All
+                    // Tenders".
+                    string status = objProfileDetail.TenderStatus?.Split(' ')[0];
                     // The scope string decides which form is refilled. "south-africa" fills the
                     // South Africa fields, and every other scope fills the Africa fields.
                     if(objProfileDetail.Scope.Equals("south-africa"))
@@ -530,10 +534,7 @@ namespace Tender.ViewModels
                         SelectedCategory = new CustomObservableCollection<CommonPickerModel>(CategoryList.Where(x => categories.Contains(x.Id.ToString())).ToList());
                         SelectedRegion = new CustomObservableCollection<CommonPickerModel>(RegionList.Where(x=>regions.Contains(x.Id.ToString())).ToList());
                         SelectedKeywordType = KeywordList.FirstOrDefault(x=>x.Id==objProfileDetail.KeywordType);
-                        // The first word of the stored status, "open" as well as the saved
-                        // "open tenders", picks it; any other stored value, including null, shows
-                        // "All Tenders".
-                        SelectedStatus = objProfileDetail.TenderStatus?.Split(' ')[0] == "open" ? "Open Tenders" : (objProfileDetail.TenderStatus?.Split(' ')[0] == "closed" ? "Closed Tenders" : "All Tenders");
+                        SelectedStatus = status == "open" ? "Open Tenders" : (status == "closed" ? "Closed Tenders" : "All Tenders");
                         // If the stored day count is not one of 1, 4, 7, 14, 28 or 90, the picker
                         // shows the 90-day default.
                         SelectedCaptureDate = CapturedDateList.FirstOrDefault(x => x.Id == objProfileDetail.Days) ?? CapturedDateList.Last();
@@ -547,7 +548,7 @@ namespace Tender.ViewModels
                         AfricaSelectedCategory = new CustomObservableCollection<CommonPickerModel>(CategoryList.Where(x => categories.Contains(x.Id.ToString())).ToList());
                         AfricaSelectedRegion = new CustomObservableCollection<CommonPickerModel>(CountryList.Where(x => countries.Contains(x.Id.ToString())).ToList());
                         AfricaSelectedKeywordType = KeywordList.FirstOrDefault(x => x.Id == objProfileDetail.KeywordType);
-                        AfricaSelectedStatus = objProfileDetail.TenderStatus?.Split(' ')[0] == "open" ? "Open Tenders" : (objProfileDetail.TenderStatus?.Split(' ')[0] == "closed" ? "Closed Tenders" : "All Tenders");
+                        AfricaSelectedStatus = status == "open" ? "Open Tenders" : (status == "closed" ? "Closed Tenders" : "All Tenders");
                         AfricaSelectedCaptureDate = CapturedDateList.FirstOrDefault(x => x.Id == objProfileDetail.Days) ?? CapturedDateList.Last();
 
                     }
