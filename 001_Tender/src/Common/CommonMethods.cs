@@ -88,8 +88,8 @@ namespace Tender.Common
             // Both ids are read with an int default, so a missing key is sent as 0.
             CommonRequestClass request = new CommonRequestClass
             {
-              ALUID = (dynamic)LocalStorage.GetValue("ALUID", 0),
-              UserID = (dynamic)LocalStorage.GetValue("UserId", 0)
+              ALUID = LocalStorage.GetValue("ALUID", 0),
+              UserID = LocalStorage.GetValue("UserId", 0)
             };
             DashboardResponse response = await clientService.PostAPIAsync("tenders/stats", request);
 

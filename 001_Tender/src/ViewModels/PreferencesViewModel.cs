@@ -247,7 +247,7 @@ namespace Tender.ViewModels
                     using (var clientService = new HttpClientService<SettingsPrefResponse>())
                     {
                         // Both ids default to 0 when nothing is stored under "ALUID" or "UserId".
-                        RequestBaseClass req = new RequestBaseClass { ALUID = LocalStorage.GetValue("ALUID", (int)0), UserID = LocalStorage.GetValue("UserId", (int)0) };
+                        RequestBaseClass req = new RequestBaseClass { ALUID = LocalStorage.GetValue("ALUID", 0), UserID = LocalStorage.GetValue("UserId", 0) };
                         var response = await clientService.PostAPIAsync("subscribers/settings", req);
                         if (response != null)
                         {
@@ -424,8 +424,8 @@ namespace Tender.ViewModels
                         // ", " joined display string.
                         var RequestBody = new SavePreferencesRequest
                         {
-                            ALUID = LocalStorage.GetValue("ALUID", (int)0),
-                            UserID = LocalStorage.GetValue("UserId", (int)0),
+                            ALUID = LocalStorage.GetValue("ALUID", 0),
+                            UserID = LocalStorage.GetValue("UserId", 0),
                             Categories = CategoryId,
                             Keywords = KeywordsString,
                             Regions = LocationId,
