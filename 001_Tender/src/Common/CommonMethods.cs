@@ -51,8 +51,7 @@ namespace Tender.Common
     /// </summary>
     public static string FormatPrice(int price)
     {
-      string actual = string.Format(CultureInfo.InvariantCulture, "{0:n0}", price);
-      return actual;
+      return string.Format(CultureInfo.InvariantCulture, "{0:n0}", price);
     }
 
     /// <summary>

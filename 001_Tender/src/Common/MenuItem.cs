@@ -75,8 +75,7 @@ namespace Tender.Common
 
     private void OnPropertyChanged([CallerMemberName] string propertyName = null)
     {
-      var changed = PropertyChanged;
-      changed?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
   }
 }

@@ -10,14 +10,14 @@ namespace Tender.Controls
     {
         public CommonEditor()
         {
-            this.Focused += CustomEntry_Focused;
-            this.Unfocused += CustomEntry_Unfocused;
+            this.Focused += CommonEditor_Focused;
+            this.Unfocused += CommonEditor_Unfocused;
         }
 
         /// <summary>
         /// Restores the idle grey border; ApplyParentBorder takes priority over ApplyBorder.
         /// </summary>
-        private void CustomEntry_Unfocused(object sender, FocusEventArgs e)
+        private void CommonEditor_Unfocused(object sender, FocusEventArgs e)
         {
             if (ApplyParentBorder)
             {
@@ -32,7 +32,7 @@ namespace Tender.Controls
         /// <summary>
         /// Applies the highlight colour while the editor has focus.
         /// </summary>
-        private void CustomEntry_Focused(object sender, FocusEventArgs e)
+        private void CommonEditor_Focused(object sender, FocusEventArgs e)
         {
             if (ApplyParentBorder)
             {
@@ -56,15 +56,14 @@ namespace Tender.Controls
                 BindingMode.OneWay); // Режим привязки
 
         /// <summary>
-        /// The default is a null bool; Create accepts it, but the getter's cast to bool expects a
-        /// value.
+        /// The default is null; Create accepts it, but the getter's cast to bool expects a value.
         /// </summary>
         public static readonly BindableProperty ApplyBorderProperty =
             BindableProperty.Create(
                 nameof(ApplyBorder), // Имя свойства
                 typeof(bool), // Тип свойства
                 typeof(CommonEditor), // Тип контрола, в котором объявляется свойство
-                (bool?)null, // Значение по умолчанию
+                null, // Значение по умолчанию
                 BindingMode.OneWay); // Режим привязки
 
         /// <summary>
