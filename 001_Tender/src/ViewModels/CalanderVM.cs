@@ -22,7 +22,7 @@ namespace Tender.ViewModels
     {
         #region Property Decalarationss
 
-        string _isDate;
+        string _DateType;
         public Command cmdTenderType { get; set; }
         CalendarEventCollection _LstTenders;
         private CustomObservableCollection<CalanderResponse> _LstTendersList;
@@ -36,15 +36,15 @@ namespace Tender.ViewModels
         /// Request type sent to the calendar endpoint, and the switch for which "no date" list the
         /// command opens; starts as "Closing Date".
         /// </summary>
-        public string isDate
+        public string DateType
         {
-            get { return _isDate; }
+            get { return _DateType; }
             set
             {
-                if (this._isDate != value)
+                if (this._DateType != value)
                 {
-                    _isDate = value;
-                    OnPropertyChanged("isDate");
+                    _DateType = value;
+                    OnPropertyChanged(nameof(DateType));
                 }
             }
         }
@@ -93,7 +93,7 @@ namespace Tender.ViewModels
         public CalanderVM()
         {
             LstTendersList = new CustomObservableCollection<CalanderResponse>();
-            isDate = "Closing Date";
+            DateType = "Closing Date";
             cmdTenderType = new Command(CallforTenderType);
         }
         #endregion
@@ -138,14 +138,14 @@ namespace Tender.ViewModels
                     {
 
                         // Always page 1; only the first page of calendar days is requested.
-                        var balance = new CalanderRequestClass
+                        var request = new CalanderRequestClass
                         {
                             ALUID = LocalStorage.GetValue("ALUID", 0),
                             UserID = LocalStorage.GetValue("UserId", 0),
-                            Type = isDate,
+                            Type = DateType,
                             Page = 1
                         };
-                        var objrootCalanderResponse = await clientService.PostAPIAsync<CalanderRequestClass>("tendercalendar/display", balance);
+                        var objrootCalanderResponse = await clientService.PostAPIAsync<CalanderRequestClass>("tendercalendar/display", request);
                         if (objrootCalanderResponse != null)
                         {
                             if (objrootCalanderResponse.Code == 200)
@@ -154,7 +154,7 @@ namespace Tender.ViewModels
                                 if (objrootCalanderResponse.TenderCalendarDays != null && objrootCalanderResponse.TenderCalendarDays.Count > 0)
                                 {
                                     LstTendersList.AddRange(objrootCalanderResponse.TenderCalendarDays);
-                                    foreach (CalanderResponse objCalanderItems in objrootCalanderResponse.TenderCalendarDays)
+                                    foreach (CalanderResponse calendarDay in objrootCalanderResponse.TenderCalendarDays)
                                     {
                                         // Each day becomes a single-instant event (start equals
                                         // end) titled with that day's tender ids, coloured from
@@ -162,9 +162,9 @@ namespace Tender.ViewModels
                                         // lands in the catch.
                                         LstTenders.Add(new CalendarInlineEvent
                                         {
-                                            Subject = objCalanderItems.TenderIds,
-                                            StartTime = objCalanderItems.Date,
-                                            EndTime = objCalanderItems.Date,
+                                            Subject = calendarDay.TenderIds,
+                                            StartTime = calendarDay.Date,
+                                            EndTime = calendarDay.Date,
                                             Color = (Xamarin.Forms.Color)Xamarin.Forms.Application.Current.Resources["LoginBodySelectedColorBrush"]
                                         });
                                     }
@@ -210,7 +210,7 @@ namespace Tender.ViewModels
         {
             try
             {
-                if (isDate == "Closing Date")
+                if (DateType == "Closing Date")
                 {
                     await NavigationServices.OpenPage(new TendersNoClosingDateScren("No Closing Date"));
                 }

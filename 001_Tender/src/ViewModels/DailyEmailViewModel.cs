@@ -228,7 +228,7 @@ namespace Tender.ViewModels
                 if (App.IsUserOnline)
                 {
                     AlertMessage.ShowLoader();
-                    using (HttpClientService<DailyEmailTenders> frr = new HttpClientService<DailyEmailTenders>(""))
+                    using (HttpClientService<DailyEmailTenders> clientService = new HttpClientService<DailyEmailTenders>(""))
                     {
                         // The request is built when the user taps, so the tender screen gets the
                         // selections current at that moment.
@@ -307,7 +307,7 @@ namespace Tender.ViewModels
             return obj;
         }
 
-        #region GetCalendar
+        #region Date picker
         private async void CallForSelectDate()
         {
             try

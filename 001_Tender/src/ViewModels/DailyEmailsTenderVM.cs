@@ -149,43 +149,43 @@ namespace Tender.ViewModels
                                     TotalRecords = objrootTender.TotalRecords;
                                     for (int i = 0; i < objrootTender.Tenders.Count; i++)
                                     {
-                                        TendersModel tenderModelvm = new TendersModel();
+                                        TendersModel tenderModel = new TendersModel();
                                         // The new TendersModel is discarded; the response item
                                         // itself is decorated and added.
-                                        tenderModelvm = objrootTender.Tenders.ElementAt(i);
+                                        tenderModel = objrootTender.Tenders.ElementAt(i);
 
-                                        tenderModelvm.IsAvailableDate = tenderModelvm.GotClosingDate;
+                                        tenderModel.IsAvailableDate = tenderModel.GotClosingDate;
 
-                                        if (tenderModelvm.IsInTenderBox)
-                                            tenderModelvm.TenderSeletedSource = ImageSource.FromFile("folder_tender_ic_s_9_h.png");
+                                        if (tenderModel.IsInTenderBox)
+                                            tenderModel.TenderSeletedSource = ImageSource.FromFile("folder_tender_ic_s_9_h.png");
                                         else
-                                            tenderModelvm.TenderSeletedSource = ImageSource.FromFile("folderplus.png");
-                                        if (tenderModelvm.IsViewed)
-                                            tenderModelvm.ViewedImageSource = ImageSource.FromFile("cirlerblue.png");
+                                            tenderModel.TenderSeletedSource = ImageSource.FromFile("folderplus.png");
+                                        if (tenderModel.IsViewed)
+                                            tenderModel.ViewedImageSource = ImageSource.FromFile("cirlerblue.png");
                                         else
-                                            tenderModelvm.ViewedImageSource = ImageSource.FromFile("cirlergray.png");
+                                            tenderModel.ViewedImageSource = ImageSource.FromFile("cirlergray.png");
                                         // Status order matters: a past closing date wins, so a
                                         // tender captured within the last 48 hours but already
                                         // closed shows as closed, not new. Example: captured 30
                                         // hours ago, closing yesterday gives folder_close and
                                         // IsNEw false.
-                                        if (tenderModelvm.ClosingDate < DateTime.Now)
+                                        if (tenderModel.ClosingDate < DateTime.Now)
                                         {
-                                            tenderModelvm.TenderModeSource = ImageSource.FromFile("folder_close.png");
-                                            tenderModelvm.IsNEw = false;
+                                            tenderModel.TenderModeSource = ImageSource.FromFile("folder_close.png");
+                                            tenderModel.IsNEw = false;
                                         }
-                                        else if (DateTime.Now.Subtract(tenderModelvm.CapturedDate).TotalHours <= 48)
+                                        else if (DateTime.Now.Subtract(tenderModel.CapturedDate).TotalHours <= 48)
                                         {
-                                            tenderModelvm.TenderModeSource = ImageSource.FromFile("folder_arrow_h.png");
-                                            tenderModelvm.IsNEw = true;
+                                            tenderModel.TenderModeSource = ImageSource.FromFile("folder_arrow_h.png");
+                                            tenderModel.IsNEw = true;
                                         }
                                         else
                                         {
-                                            tenderModelvm.TenderModeSource = ImageSource.FromFile("open.png");
-                                            tenderModelvm.IsNEw = false;
+                                            tenderModel.TenderModeSource = ImageSource.FromFile("open.png");
+                                            tenderModel.IsNEw = false;
                                         }
 
-                                        TendersList.Add(tenderModelvm);
+                                        TendersList.Add(tenderModel);
 
                                     }
 

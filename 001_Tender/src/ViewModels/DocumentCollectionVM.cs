@@ -156,13 +156,13 @@ namespace Tender.ViewModels
             isSkynet = false;
             PaymentMethod = PaymentMethodList[0];
             TenderId = id;
-            SaveCommand = new Command(SaveUserProfileData);
+            SaveCommand = new Command(SendDocumentCollection);
             BackCommand = new Command(async () => await NavigationServices.ClosePage());
         }
         public async Task OnAppearing()
         {
         }
-        private async void SaveUserProfileData()
+        private async void SendDocumentCollection()
         {
             try
             {

@@ -479,20 +479,17 @@ namespace Tender.ViewModels
                         {
                             Application.Current.Resources["TabSelectedIndex"] = 1;
 
-                            var data = response as SettingsPrefResponse;
-
-
                             // The scope is "south-africa" for the Professional and SubscriptionA
                             // packages, or when country 209 is the only chosen country; in every
                             // other case it is "africa".
                             await NavigationServices.OpenPage(new TendersListScreen(new SearchTendersRequest()
                             {
-                                Scope = (data.SubscriptionPackageTypeID == (int)SubscriptionTypes.Professional ||
-                                data.SubscriptionPackageTypeID == (int)SubscriptionTypes.SubscriptionA) ||
-                                (data.Countries.Count == 1 && data.Countries.FirstOrDefault() == 209) ?
+                                Scope = (response.SubscriptionPackageTypeID == (int)SubscriptionTypes.Professional ||
+                                response.SubscriptionPackageTypeID == (int)SubscriptionTypes.SubscriptionA) ||
+                                (response.Countries.Count == 1 && response.Countries.FirstOrDefault() == 209) ?
                                 "south-africa" : "africa",
-                                Regions = data.Regions,
-                                Categories = data.Categories,
+                                Regions = response.Regions,
+                                Categories = response.Categories,
                                 Keywords = string.Empty,
                                 KeywordType = 0,
                                 TenderStatus = obj.ToString(),
@@ -500,7 +497,7 @@ namespace Tender.ViewModels
                                 ContractNumber = string.Empty,
                                 Client = string.Empty,
                                 TenderID = 0,
-                                Countries = string.Join(",", data.Countries),
+                                Countries = string.Join(",", response.Countries),
                                 Page = 1
                             }), false);
                         }

@@ -83,8 +83,8 @@ namespace Tender.ViewModels
 				{
 					return;
                 }
-				var list = ListItems.Where(a => a == obj.ToString()).FirstOrDefault();
-				ListItems.Remove(list);
+				var keyword = ListItems.Where(a => a == obj.ToString()).FirstOrDefault();
+				ListItems.Remove(keyword);
             }catch(Exception ex)
 			{
 				ExceptionHandler.LogException(ex);

@@ -40,7 +40,7 @@ namespace Tender.ViewModels
             {
                 if (_ListItems != value)
                 {
-                    _ListItems = (CustomObservableCollection<TendersModel>)value;
+                    _ListItems = value;
                     OnPropertyChanged(nameof(TendersList));
                 }
             }
@@ -87,10 +87,10 @@ namespace Tender.ViewModels
         /// Paging starts at 1. Commands are made here, so bindings see them as soon as the page
         /// gets this context.
         /// </summary>
-        public NocloSingDateTenderViewModel(string Tender)
+        public NocloSingDateTenderViewModel(string tenderType)
         {
             PageNumber = 1;
-            TenderType = Tender;
+            TenderType = tenderType;
             TendersList = new CustomObservableCollection<TendersModel>();
             FilterCommand = new Command(FilterCall);
             // Loads with PageNumber as it is when the command runs.

@@ -331,11 +331,11 @@ namespace Tender.ViewModels
                                 {
                                     // Each keyword is trimmed for the list and for KeywordsString,
                                     // so "a, b" is saved again as "a, b".
-                                    var KwIds = objSettingsPrefResponse.Keywords.Split(',').Select(n => Convert.ToString(n)).ToArray();
-                                    for (int i = 0; i < KwIds.Count(); i++)
+                                    var keywords = objSettingsPrefResponse.Keywords.Split(',');
+                                    for (int i = 0; i < keywords.Count(); i++)
                                     {
-                                        KeywordsList.Add(KwIds[i].Trim());
-                                        KeywordsString = KeywordsString + KwIds.ElementAt(i).Trim() + ", ";
+                                        KeywordsList.Add(keywords[i].Trim());
+                                        KeywordsString = KeywordsString + keywords.ElementAt(i).Trim() + ", ";
                                     }
                                     if (KeywordsString.Contains(","))
                                     {

@@ -227,11 +227,11 @@ namespace Tender.ViewModels
                 ItemsSourceList.Insert(0, new CommonPickerModel { Id = 0, Name = "All African Countries" });
                 // Moves the country with Id 209 to index 1, straight after the "All African
                 // Countries" entry at index 0. The "south-africa" branch below relies on this,
-                // because it takes index 1 as its selection. If no country has Id 209, result is
-                // null: Remove does nothing and a null entry is inserted at index 1.
-                var result = ItemsSourceList.FirstOrDefault(x => x.Id == 209);
-                ItemsSourceList.Remove(result);
-                ItemsSourceList.Insert(1, result);
+                // because it takes index 1 as its selection. If no country has Id 209, southAfrica
+                // is null: Remove does nothing and a null entry is inserted at index 1.
+                var southAfrica = ItemsSourceList.FirstOrDefault(x => x.Id == 209);
+                ItemsSourceList.Remove(southAfrica);
+                ItemsSourceList.Insert(1, southAfrica);
                 ScopeList = new CustomObservableCollection<CommonPickerModel>(ItemsSourceList);
                 // Scope is dereferenced directly, so a null Scope throws here. The catch below
                 // logs it and leaves ScopeList set but no selection.
@@ -336,43 +336,43 @@ namespace Tender.ViewModels
 
                         for (int i = 0; i < response.Tenders.Count; i++)
                         {
-                            TendersModel result = response.Tenders.ElementAt(i);
-                            result.IsAvailableDate = result.GotClosingDate;
-                            if (result.IsInTenderBox)
+                            TendersModel tender = response.Tenders.ElementAt(i);
+                            tender.IsAvailableDate = tender.GotClosingDate;
+                            if (tender.IsInTenderBox)
                             {
-                                result.TenderSeletedSource = "folder_tender_ic_s_9_h.png";
+                                tender.TenderSeletedSource = "folder_tender_ic_s_9_h.png";
                             }
                             else
                             {
-                                result.TenderSeletedSource = "folderplus.png";
+                                tender.TenderSeletedSource = "folderplus.png";
                             }
-                            if (result.IsViewed)
+                            if (tender.IsViewed)
                             {
-                                result.ViewedImageSource = "cirlerblue.png";
+                                tender.ViewedImageSource = "cirlerblue.png";
                             }
                             else
                             {
-                                result.ViewedImageSource = "cirlergray.png";
+                                tender.ViewedImageSource = "cirlergray.png";
                             }
                             // The checks run in order: closed wins over new. A tender is "new"
                             // only if it is still open and was captured within the last 48 hours,
                             // both measured against local DateTime.Now.
-                            if (result.ClosingDate < DateTime.Now)
+                            if (tender.ClosingDate < DateTime.Now)
                             {
-                                result.TenderModeSource = "folder_close.png";
-                                result.IsNEw = false;
+                                tender.TenderModeSource = "folder_close.png";
+                                tender.IsNEw = false;
                             }
-                            else if ((DateTime.Now.Subtract(result.CapturedDate)).TotalHours <= 48)
+                            else if ((DateTime.Now.Subtract(tender.CapturedDate)).TotalHours <= 48)
                             {
-                                result.TenderModeSource = "folder_arrow_h.png";
-                                result.IsNEw = true;
+                                tender.TenderModeSource = "folder_arrow_h.png";
+                                tender.IsNEw = true;
                             }
                             else
                             {
-                                result.TenderModeSource = "open.png";
-                                result.IsNEw = false;
+                                tender.TenderModeSource = "open.png";
+                                tender.IsNEw = false;
                             }
-                            TendersList.Add(result);
+                            TendersList.Add(tender);
 
                         }
                     }

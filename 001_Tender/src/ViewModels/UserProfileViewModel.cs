@@ -30,9 +30,7 @@ namespace Tender.ViewModels
                 if (_ObjUserProfileResponse != value)
                 {
                     _ObjUserProfileResponse = value;
-                    // The name raised here matches no property, so a binding to
-                    // ObjUserProfileResponse is not refreshed by this notification.
-                    OnPropertyChanged("SObjUserProfileResponsehowDetails");
+                    OnPropertyChanged(nameof(ObjUserProfileResponse));
                 }
             }
         }
@@ -317,28 +315,27 @@ namespace Tender.ViewModels
                     {
                         // Both ids come from local storage with 0 as the default, so a missing
                         // login sends zeros rather than failing here.
-                        RequestBaseClass objLogin = new RequestBaseClass
+                        RequestBaseClass request = new RequestBaseClass
                         {
                             UserID = LocalStorage.GetValue("UserId", 0),
                             ALUID = LocalStorage.GetValue("ALUID", 0),
                         };
-                        var loginResponse = await clientService.PostAPIAsync("subscribers/profile", objLogin);
+                        var profileResponse = await clientService.PostAPIAsync("subscribers/profile", request);
                         // The loader is hidden as soon as the call returns so an alert shown after
                         // it is not covered; the finally block hides it again on every path.
                         AlertMessage.HideLoader();
                         // A null response produces no message at all, and the fields keep their
                         // previous values.
-                        if (loginResponse != null)
+                        if (profileResponse != null)
                         {
-                            if (loginResponse.Code == 200)
+                            if (profileResponse.Code == 200)
                             {
-                                ObjUserProfileResponse = loginResponse;
+                                ObjUserProfileResponse = profileResponse;
                                 if (ObjUserProfileResponse != null)
                                 {
                                     // UserId is filled from local storage rather than from the
                                     // response, as a string for binding.
-                                    int UserIdint = LocalStorage.GetValue("UserId", 0);
-                                    UserId = UserIdint.ToString();
+                                    UserId = LocalStorage.GetValue("UserId", 0).ToString();
                                     Username = ObjUserProfileResponse.Username;
                                     FirstName = ObjUserProfileResponse.FirstName;
                                     LastName = ObjUserProfileResponse.LastName;
@@ -360,7 +357,7 @@ namespace Tender.ViewModels
                                 // Any code other than 200 shows the server's own message and
                                 // leaves ObjUserProfileResponse null, so the next OnAppearing
                                 // tries again.
-                                AlertMessage.ShowOkAlert(loginResponse.Message, Appresources.lbl_message);
+                                AlertMessage.ShowOkAlert(profileResponse.Message, Appresources.lbl_message);
                             }
                         }
                     }
@@ -483,18 +480,18 @@ namespace Tender.ViewModels
                     };
                     // The server's Message is shown for both success and failure; the page closes
                     // only after the user dismisses a success alert.
-                    var loginResponse = await clientService.PostAPIAsync("subscribers/saveprofile", objUserRequest);
-                    if (loginResponse != null)
+                    var response = await clientService.PostAPIAsync("subscribers/saveprofile", objUserRequest);
+                    if (response != null)
                     {
-                        if (loginResponse.Code == 200)
+                        if (response.Code == 200)
                         {
-                            AlertMessage.ShowOkAlert(loginResponse.Message, Appresources.lbl_message, async () => {
+                            AlertMessage.ShowOkAlert(response.Message, Appresources.lbl_message, async () => {
                                 await NavigationServices.ClosePage();
                             });
                         }
                         else
                         {
-                            AlertMessage.ShowOkAlert(loginResponse.Message, Appresources.lbl_message);
+                            AlertMessage.ShowOkAlert(response.Message, Appresources.lbl_message);
                         }
                     }
                     // Hides the loader before leaving; the finally block runs again after the

@@ -109,25 +109,25 @@ namespace Tender.ViewModels
                             ALUID = LocalStorage.GetValue("ALUID", 0),
                             UserID = LocalStorage.GetValue("UserId", 0)
                         };
-                        var TenderCategory = await clientService.PostAPIAsync("tenders/viewed", TenderRequest);
+                        var response = await clientService.PostAPIAsync("tenders/viewed", TenderRequest);
                         AlertMessage.HideLoader();
-                        if (TenderCategory != null)
+                        if (response != null)
                         {
                             // An empty page with code 200 falls into the else branch and shows the
                             // server message as an alert.
-                            if (TenderCategory.Code == 200 && TenderCategory.Tenders.Count > 0)
+                            if (response.Code == 200 && response.Tenders.Count > 0)
                             {
                                 // The first-page branch also stores TotalRecords; the other branch
                                 // only appends, and otherwise the two do the same per-row work.
                                 if (this.TendersList.Count == 0)
                                 {
-                                    this.TotalRecords = TenderCategory.TotalRecords;
-                                    for (int i = 0; i < TenderCategory.Tenders.Count; i++)
+                                    this.TotalRecords = response.TotalRecords;
+                                    for (int i = 0; i < response.Tenders.Count; i++)
                                     {
                                         TendersModel x = new TendersModel();
                                         // The item from the response is used directly, so the
                                         // object created on the line above is discarded.
-                                        x = TenderCategory.Tenders.ElementAt(i);
+                                        x = response.Tenders.ElementAt(i);
                                         x.IsAvailableDate = x.GotClosingDate;
 
                                         // Folder icon shows whether the tender is already in the
@@ -174,10 +174,10 @@ namespace Tender.ViewModels
                                 else
                                 {
                                     // Later pages are appended after the rows already shown.
-                                    for (int i = 0; i < TenderCategory.Tenders.Count; i++)
+                                    for (int i = 0; i < response.Tenders.Count; i++)
                                     {
                                         TendersModel x = new TendersModel();
-                                        x = TenderCategory.Tenders.ElementAt(i);
+                                        x = response.Tenders.ElementAt(i);
                                         x.IsAvailableDate = x.GotClosingDate;
                                         if (x.IsInTenderBox)
                                             x.TenderSeletedSource = ImageSource.FromFile("folder_tender_ic_s_9_h.png");
@@ -216,7 +216,7 @@ namespace Tender.ViewModels
                             }
                             else
                             {
-                                AlertMessage.ShowOkAlert(TenderCategory.Message, Appresources.lbl_message);
+                                AlertMessage.ShowOkAlert(response.Message, Appresources.lbl_message);
                             }
                         }
                     }
@@ -263,11 +263,11 @@ namespace Tender.ViewModels
                         AlertMessage.ShowLoader();
                         using (HttpClientService<Baseclass> clientService = new HttpClientService<Baseclass>())
                         {
-                            var tenderCategory = await clientService.PostAPIAsync("tenderBox/add", objTenderbox);
+                            var response = await clientService.PostAPIAsync("tenderBox/add", objTenderbox);
                             AlertMessage.HideLoader();
-                            if (tenderCategory != null)
+                            if (response != null)
                             {
-                                if (tenderCategory.Code == 200)
+                                if (response.Code == 200)
                                 {
                                     // The matching row in TendersList is looked up and updated so
                                     // the icon changes in place; nothing changes if that row is no
@@ -276,7 +276,7 @@ namespace Tender.ViewModels
                                     TendersList.Where(a => a.ID == Data.ID).FirstOrDefault()?.IsInTenderBox = true;
                                 }
                                 // The server message is shown whether or not the add succeeded.
-                                AlertMessage.ShowOkAlert(tenderCategory.Message, Appresources.lbl_message);
+                                AlertMessage.ShowOkAlert(response.Message, Appresources.lbl_message);
                             }
                         }
                     }

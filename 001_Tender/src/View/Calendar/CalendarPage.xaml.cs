@@ -14,11 +14,11 @@ namespace Tender.View.Calendar
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CalendarPage : ContentPage
     {
-        string TenderId;
+        string TenderIds;
 
         public CalendarPage()
         {
-            TenderId = string.Empty;
+            TenderIds = string.Empty;
             InitializeComponent();
             lblTitle.Text = Appresources.lbl_TendersClosingDate;
             // The view model gets this page's Navigation so it can push pages itself.
@@ -34,7 +34,7 @@ namespace Tender.View.Calendar
             {
 
                 base.OnAppearing();
-                TenderId = string.Empty;
+                TenderIds = string.Empty;
                 // Fails with a NullReferenceException, which the catch logs, if BindingContext is
                 // no longer a CalanderVM.
                 await (this.BindingContext as CalanderVM).OnAppearing();
@@ -63,7 +63,7 @@ namespace Tender.View.Calendar
 
                     stkInspection.TextColor = (Color)Application.Current.Resources["LoginBodyColorBrush"];
                     lineInspection.Color = (Color)Application.Current.Resources["LightGrayColorBrush"];
-                    ((CalanderVM)BindingContext).isDate = "Closing Date";
+                    ((CalanderVM)BindingContext).DateType = "Closing Date";
                     lblTitle.Text = Appresources.lbl_TendersClosingDate;
                     await ((CalanderVM)BindingContext).CallforCalenderData(true);
                 }
@@ -74,7 +74,7 @@ namespace Tender.View.Calendar
 
                     stkInspection.TextColor = (Color)Application.Current.Resources["LoginBodySelectedColorBrush"];
                     lineInspection.Color = (Color)Application.Current.Resources["PrimaryColorBrush"];
-                    ((CalanderVM)BindingContext).isDate = "Site Inspection Date";
+                    ((CalanderVM)BindingContext).DateType = "Site Inspection Date";
                     lblTitle.Text = Appresources.lbl_TendersInspectionDate;
                     await ((CalanderVM)BindingContext).CallforCalenderData(true);
 
@@ -116,19 +116,19 @@ namespace Tender.View.Calendar
                     for (var x = 0; x < result.Count; x++)
                     {
                         // Appends to the field rather than a local, so the list is only correct
-                        // when TenderId starts empty; OnAppearing resets it on each return to the
+                        // when TenderIds starts empty; OnAppearing resets it on each return to the
                         // page. Tapping two dates without leaving the page concatenates both days'
                         // ids.
-                        TenderId = TenderId + result.ElementAt(x).TenderIds + ",";
+                        TenderIds = TenderIds + result.ElementAt(x).TenderIds + ",";
                     }
 
                     // Drops the trailing comma left by the loop. Safe only because result.Count >
-                    // 0 guarantees at least one ", " was appended; with ids "12" and "40" the
+                    // 0 guarantees at least one "," was appended; with ids "12" and "40" the
                     // string goes from "12,40," to "12,40".
-                    TenderId = TenderId.Remove(TenderId.Length - 1, 1);
+                    TenderIds = TenderIds.Remove(TenderIds.Length - 1, 1);
 
 
-                    await NavigationServices.OpenPage(new TendersNoClosingDateScren("Tenders", TenderId), false);
+                    await NavigationServices.OpenPage(new TendersNoClosingDateScren("Tenders", TenderIds), false);
                 }
 
 
