@@ -63,8 +63,8 @@ namespace Tender.ViewModels
         /// The plain fields back the South Africa form and the Africa-prefixed ones back the Africa
         /// form; the two sets are never cross-assigned.
         /// </summary>
-        private string _SelectedStatus, _Keyword, _Client, _ContactNumber,
-                                    _TenderId, _AfricaSelectedStatus, _AfricaKeyword, _AfricaClient, _AfricaContactNumber,_AfricaTenderId;
+        private string _SelectedStatus, _Keyword, _Client, _ContractNumber,
+                                    _TenderId, _AfricaSelectedStatus, _AfricaKeyword, _AfricaClient, _AfricaContractNumber,_AfricaTenderId;
 
         private CommonPickerModel _SelectedCaptureDate, _SelectedKeywordType, _AfricaSelectedCaptureDate, _AfricaSelectedKeywordType;
 
@@ -141,15 +141,15 @@ namespace Tender.ViewModels
                 }
             }
         }
-        public string ContactNumber
+        public string ContractNumber
         {
-            get { return _ContactNumber; }
+            get { return _ContractNumber; }
             set
             {
-                if (_ContactNumber != value)
+                if (_ContractNumber != value)
                 {
-                    _ContactNumber = value;
-                    OnPropertyChanged(nameof(ContactNumber));
+                    _ContractNumber = value;
+                    OnPropertyChanged(nameof(ContractNumber));
                 }
             }
         }
@@ -258,15 +258,15 @@ namespace Tender.ViewModels
                 }
             }
         }
-        public string AfricaContactNumber
+        public string AfricaContractNumber
         {
-            get { return _AfricaContactNumber; }
+            get { return _AfricaContractNumber; }
             set
             {
-                if (_AfricaContactNumber != value)
+                if (_AfricaContractNumber != value)
                 {
-                    _AfricaContactNumber = value;
-                    OnPropertyChanged(nameof(AfricaContactNumber));
+                    _AfricaContractNumber = value;
+                    OnPropertyChanged(nameof(AfricaContractNumber));
                 }
             }
         }
@@ -528,7 +528,7 @@ namespace Tender.ViewModels
                     if(objProfileDetail.Scope.Equals("south-africa"))
                     {
                         Keyword = objProfileDetail.Keywords;
-                        ContactNumber = objProfileDetail.ContractNumber;
+                        ContractNumber = objProfileDetail.ContractNumber;
                         TenderId = objProfileDetail.TenderID.ToString();
                         Client = objProfileDetail.Client;
                         SelectedCategory = new CustomObservableCollection<CommonPickerModel>(CategoryList.Where(x => categories.Contains(x.Id.ToString())).ToList());
@@ -542,7 +542,7 @@ namespace Tender.ViewModels
                     else
                     {
                         AfricaKeyword = objProfileDetail.Keywords;
-                        AfricaContactNumber = objProfileDetail.ContractNumber;
+                        AfricaContractNumber = objProfileDetail.ContractNumber;
                         AfricaTenderId = objProfileDetail.TenderID.ToString();
                         AfricaClient = objProfileDetail.Client;
                         AfricaSelectedCategory = new CustomObservableCollection<CommonPickerModel>(CategoryList.Where(x => categories.Contains(x.Id.ToString())).ToList());
@@ -596,7 +596,7 @@ namespace Tender.ViewModels
         {
             try
             {
-                SearchTendersRequest south_africa_search_request = new SearchTendersRequest()
+                return new SearchTendersRequest()
                 {
                     Scope = "south-africa",
                     Regions = SelectedRegion.Count > 0 ? string.Join(",", SelectedRegion.Select(x => x.Id)) : string.Empty,
@@ -606,7 +606,7 @@ namespace Tender.ViewModels
                     KeywordType = SelectedKeywordType != null ? SelectedKeywordType.Id : 0,
                     TenderStatus = SelectedStatus ?? string.Empty,
                     Days = SelectedCaptureDate.Id,
-                    ContractNumber = ContactNumber ?? string.Empty,
+                    ContractNumber = ContractNumber ?? string.Empty,
                     Client = Client ?? string.Empty,
                     TenderID = string.IsNullOrEmpty(TenderId) ? 0 : Convert.ToInt32(TenderId),
                     Countries = string.Empty,
@@ -614,8 +614,6 @@ namespace Tender.ViewModels
                     ALUID = LocalStorage.GetValue("ALUID", 0),
                     UserID = LocalStorage.GetValue("UserId", 0)
                 };
-
-                return south_africa_search_request;
             }
             catch (Exception ex)
             {
@@ -632,7 +630,7 @@ namespace Tender.ViewModels
         {
             try
             {
-                SearchTendersRequest africa_search_request = new SearchTendersRequest()
+                return new SearchTendersRequest()
                 {
                     Scope = "africa",
                     Countries = AfricaSelectedRegion.Count > 0 ? string.Join(",", AfricaSelectedRegion.Select(x => x.Id)) : string.Empty,
@@ -641,7 +639,7 @@ namespace Tender.ViewModels
                     KeywordType = AfricaSelectedKeywordType != null ? AfricaSelectedKeywordType.Id : 0,
                     TenderStatus = AfricaSelectedStatus ?? string.Empty,
                     Days = AfricaSelectedCaptureDate.Id,
-                    ContractNumber = AfricaContactNumber ?? string.Empty,
+                    ContractNumber = AfricaContractNumber ?? string.Empty,
                     Client = AfricaClient ?? string.Empty,
                     TenderID = string.IsNullOrEmpty(AfricaTenderId) ? 0 :Convert.ToInt32(AfricaTenderId),
                     Regions = string.Empty,
@@ -650,7 +648,6 @@ namespace Tender.ViewModels
                     UserID = LocalStorage.GetValue("UserId", 0)
 
                 };
-                return africa_search_request;
             }
             catch (Exception ex)
             {
@@ -729,7 +726,7 @@ namespace Tender.ViewModels
                 SelectedCaptureDate = CapturedDateList.Last();
                 Client = string.Empty;
                 TenderId = string.Empty;
-                ContactNumber = string.Empty;
+                ContractNumber = string.Empty;
                 // ToList is what runs the side-effecting Select. Without it no IsSelected flag
                 // would be cleared, and the next picker would still show stale ticks.
                 RegionList.Select(x => { x.IsSelected = false; return x; }).ToList();
@@ -758,7 +755,7 @@ namespace Tender.ViewModels
                 AfricaSelectedCaptureDate = CapturedDateList.Last();
                 AfricaClient = string.Empty;
                 AfricaTenderId = string.Empty;
-                AfricaContactNumber = string.Empty;
+                AfricaContractNumber = string.Empty;
             }
             catch (Exception ex)
             {
@@ -773,13 +770,13 @@ namespace Tender.ViewModels
                 // A null tap parameter is ignored rather than treated as removing nothing.
                 if (data == null)
                     return;
-                var name = data as CommonPickerModel;
+                var item = data as CommonPickerModel;
                 // Removing the item from the selection and clearing its flag in the master list
                 // keep the chips and the next picker in agreement.
-                SelectedRegion.Remove(name);
+                SelectedRegion.Remove(item);
                 // The master-list entry is found by Name, not by reference, so its flag is cleared
                 // even when the chip holds a different instance with the same name.
-                RegionList.FirstOrDefault(x => x.Name.Equals(name.Name)).IsSelected = false;
+                RegionList.FirstOrDefault(x => x.Name.Equals(item.Name)).IsSelected = false;
             }
             catch (Exception ex)
             {
@@ -820,9 +817,9 @@ namespace Tender.ViewModels
             {
                 if (data == null)
                     return;
-                var name = data as CommonPickerModel;
-                SelectedCategory.Remove(name);
-                CategoryList.FirstOrDefault(x => x.Name.Equals(name.Name)).IsSelected = false;
+                var item = data as CommonPickerModel;
+                SelectedCategory.Remove(item);
+                CategoryList.FirstOrDefault(x => x.Name.Equals(item.Name)).IsSelected = false;
             }
             catch (Exception ex)
             {
@@ -856,11 +853,11 @@ namespace Tender.ViewModels
             {
                 if (data == null)
                     return;
-                var name = data as CommonPickerModel;
-                AfricaSelectedRegion.Remove(name);
+                var item = data as CommonPickerModel;
+                AfricaSelectedRegion.Remove(item);
                 // Africa selections come from CountryList, so that is the list whose flag is
                 // cleared here.
-                CountryList.FirstOrDefault(x => x.Name.Equals(name.Name)).IsSelected = false;
+                CountryList.FirstOrDefault(x => x.Name.Equals(item.Name)).IsSelected = false;
             }
             catch (Exception ex)
             {
@@ -892,11 +889,11 @@ namespace Tender.ViewModels
             {
                 if (data == null)
                     return;
-                var name = data as CommonPickerModel;
-                AfricaSelectedCategory.Remove(name);
+                var item = data as CommonPickerModel;
+                AfricaSelectedCategory.Remove(item);
                 // Both forms share CategoryList, so clearing a flag here also affects what the
                 // other form's picker would show ticked.
-                CategoryList.FirstOrDefault(x => x.Name.Equals(name.Name)).IsSelected = false;
+                CategoryList.FirstOrDefault(x => x.Name.Equals(item.Name)).IsSelected = false;
             }
             catch (Exception ex)
             {

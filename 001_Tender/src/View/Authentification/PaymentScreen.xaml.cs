@@ -35,7 +35,7 @@ namespace Tender.View.Authentification
         }
 
         //If the web view is trying to navigate to your different redirect urls, you will have to subscribe to the Navigating method
-        private void txtContent_Navigating(object sender, WebNavigatingEventArgs e)
+        private void webView_Navigating(object sender, WebNavigatingEventArgs e)
         {
             AlertMessage.ShowLoader("");
         }

@@ -54,17 +54,17 @@ namespace Tender.View.Calendar
         {
             try
             {
-                var collectionView = sender as ListView;
+                var listView = sender as ListView;
 
                 // Clearing SelectedItem after navigation re-raises ItemSelected with null, so this
                 // check stops that second event from opening another page.
-                if (collectionView.SelectedItem != null)
+                if (listView.SelectedItem != null)
                 {
                     // Keeps the bottom tab bar on index 4, the same tab this page's BottomTabView
                     // shows, when the details page opens.
                     Application.Current.Resources["TabSelectedIndex"] = 4;
-                    await NavigationServices.OpenPage(new TendersDetailsPage(collectionView.SelectedItem as TendersModel), false);
-                    collectionView.SelectedItem = null;
+                    await NavigationServices.OpenPage(new TendersDetailsPage(listView.SelectedItem as TendersModel), false);
+                    listView.SelectedItem = null;
 
                 }
             }

@@ -46,9 +46,9 @@ namespace Tender.View.Dashboard
             // one of the two views visible.
             categoryView.IsVisible = true;
             ListProfile.IsVisible = false;
-            lblWelcome.FontSize = Device.RuntimePlatform == "Android" ? Device.GetNamedSize(NamedSize.Title, typeof(Label)) : Device.GetNamedSize(NamedSize.Subtitle, typeof(Label));
-            lblName.FontSize = Device.RuntimePlatform == "Android" ? Device.GetNamedSize(NamedSize.Title, typeof(Label)) : Device.GetNamedSize(NamedSize.Subtitle, typeof(Label));
-            if (Device.RuntimePlatform == "Android")
+            lblWelcome.FontSize = Device.RuntimePlatform == Device.Android ? Device.GetNamedSize(NamedSize.Title, typeof(Label)) : Device.GetNamedSize(NamedSize.Subtitle, typeof(Label));
+            lblName.FontSize = Device.RuntimePlatform == Device.Android ? Device.GetNamedSize(NamedSize.Title, typeof(Label)) : Device.GetNamedSize(NamedSize.Subtitle, typeof(Label));
+            if (Device.RuntimePlatform == Device.Android)
             {
                 lblUpdatePref.FontSize = Device.GetNamedSize(NamedSize.Subtitle, typeof(Label));
             }
@@ -151,13 +151,13 @@ namespace Tender.View.Dashboard
                     // The clicked item is matched back by Id and marked in CategoryList, so only
                     // one category is highlighted. If no entry has that Id, FirstOrDefault returns
                     // null and the assignment throws before FilterByCategory runs.
-                    CommonPickerModel SelectedList = (collectionView.SelectedItem as CommonPickerModel);
+                    CommonPickerModel selectedCategory = collectionView.SelectedItem as CommonPickerModel;
 
                     ((HomeViewModel)BindingContext).CategoryList.ForEach(x => { x.IsSelected = false; });
 
-                    ((HomeViewModel)BindingContext).CategoryList.FirstOrDefault(z => z.Id == SelectedList.Id).IsSelected = true;
+                    ((HomeViewModel)BindingContext).CategoryList.FirstOrDefault(z => z.Id == selectedCategory.Id).IsSelected = true;
 
-                    ((HomeViewModel)BindingContext).FilterByCategory(SelectedList);
+                    ((HomeViewModel)BindingContext).FilterByCategory(selectedCategory);
                     collectionView.SelectedItem = null;
                 }
             }
@@ -224,10 +224,10 @@ namespace Tender.View.Dashboard
             {
                 // The profile id is carried in the tapped layout's ClassId. An empty or missing id
                 // is ignored, so nothing opens.
-                var _ProfileId = (sender as StackLayout).ClassId;
-                if (!string.IsNullOrEmpty(_ProfileId))
+                var profileId = (sender as StackLayout).ClassId;
+                if (!string.IsNullOrEmpty(profileId))
                 {
-                    ((HomeViewModel)BindingContext).cmdProfileDetail.Execute(_ProfileId);
+                    ((HomeViewModel)BindingContext).cmdProfileDetail.Execute(profileId);
                 }
             }
             catch (Exception ex)
@@ -601,7 +601,7 @@ namespace Tender.View.Dashboard
 
             var bottomTab = new BottomTabView { VerticalOptions = LayoutOptions.EndAndExpand };
             Grid.SetRow(bottomTab, 1);
-            bottomTab.SetValue(BottomTabView.SelectedTabIndexProperty, 1);
+            bottomTab.SelectedTabIndex = 1;
             rootGrid.Children.Add(bottomTab);
 
             Content = rootGrid;

@@ -44,17 +44,17 @@ namespace Tender.View.Settings
         {
             try
             {
-                ListView collectionView = sender as ListView;
-                if (collectionView.SelectedItem != null)
+                ListView listView = sender as ListView;
+                if (listView.SelectedItem != null)
                 {
                     // Marks the tab that the details page shows as selected. It is the same index
                     // that BottomTabView uses on this screen.
                     Application.Current.Resources["TabSelectedIndex"] = 5;
-                    await NavigationServices.OpenPage(new TendersDetailsPage(collectionView.SelectedItem as Model.Response.TendersModel), false);
+                    await NavigationServices.OpenPage(new TendersDetailsPage(listView.SelectedItem as Model.Response.TendersModel), false);
                     // Clearing the selection after navigating lets the same entry be tapped again.
                     // The reset raises this handler once more with a null item, and the check
                     // above skips it.
-                    collectionView.SelectedItem = null;
+                    listView.SelectedItem = null;
                 }
             }
             catch (Exception ex)

@@ -71,7 +71,7 @@ namespace Tender.View.Settings
                 VerticalOptions = LayoutOptions.EndAndExpand
             };
             Grid.SetRow(bottomTab, 1);
-            bottomTab.SetValue(CommonView.BottomTabView.SelectedTabIndexProperty, 5);
+            bottomTab.SelectedTabIndex = 5;
             rootGrid.Children.Add(bottomTab);
 
             Content = rootGrid;

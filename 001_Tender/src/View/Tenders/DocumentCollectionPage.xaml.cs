@@ -19,7 +19,7 @@ namespace Tender.View.Tenders
             InitializeComponent();
             // The tender id is handed to the view model, which loads and submits the collection
             // request for that tender.
-            this.BindingContext = new ViewModels.DocumentCollectionVM(id) {  }; // Binding ViewModel with page
+            this.BindingContext = new ViewModels.DocumentCollectionVM(id); // Binding ViewModel with page
         }
 
 

@@ -34,16 +34,16 @@ namespace Tender.View.Tenders
         {
             try
             {
-                var collectionView = sender as ListView;
-                var item = collectionView.SelectedItem;
+                var listView = sender as ListView;
+                var item = listView.SelectedItem;
                 if (item != null)
                 {
                     // The value 2 matches SelectedTabIndex="2" on this page's BottomTabView.
                     Xamarin.Forms.Application.Current.Resources["TabSelectedIndex"] = 2;
-                    await NavigationServices.OpenPage(new TendersDetailsPage(collectionView.SelectedItem as TendersModel), false);
+                    await NavigationServices.OpenPage(new TendersDetailsPage(listView.SelectedItem as TendersModel), false);
                     // Clearing the selection lets the same row be tapped again. It re-fires this
                     // handler with a null item, which the null check skips.
-                    collectionView.SelectedItem = null;
+                    listView.SelectedItem = null;
                 }
             }
             catch (Exception ex)

@@ -34,13 +34,13 @@ namespace Tender.View.Tenders
         {
             try
             {
-                var currentSelection = sender as ListView;
-                if (currentSelection.SelectedItem != null)
+                var listView = sender as ListView;
+                if (listView.SelectedItem != null)
                 {
-                    await NavigationServices.OpenPage(new TendersDetailsPage(currentSelection.SelectedItem as Model.Response.TendersModel), false);
+                    await NavigationServices.OpenPage(new TendersDetailsPage(listView.SelectedItem as Model.Response.TendersModel), false);
                     // Clearing the selection lets the same item be tapped again. Setting it to
                     // null raises ItemSelected again, which the null check above ignores.
-                    currentSelection.SelectedItem = null;
+                    listView.SelectedItem = null;
                 }
             }
             catch (Exception ex)

@@ -38,17 +38,17 @@ namespace Tender.View.Tenders
         {
             try
             {
-                var collectionView = sender as ListView;
-                if (collectionView.SelectedItem != null)
+                var listView = sender as ListView;
+                if (listView.SelectedItem != null)
                 {
                     // Index 5 matches SelectedTabIndex="5" on this page's BottomTabView, so the
                     // details page keeps the same tab highlighted.
                     Application.Current.Resources["TabSelectedIndex"] = 5;
-                    await NavigationServices.OpenPage(new TendersDetailsPage(collectionView.SelectedItem as
+                    await NavigationServices.OpenPage(new TendersDetailsPage(listView.SelectedItem as
                            TendersModel), false);
                     // Clearing the selection lets the same tender be tapped again; with it left
                     // set, ItemSelected would not fire for that row.
-                    collectionView.SelectedItem = null;
+                    listView.SelectedItem = null;
                 }
             }
             catch (Exception err)
