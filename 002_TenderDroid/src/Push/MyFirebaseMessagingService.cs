@@ -30,7 +30,7 @@ namespace Tender.Droid.Push
                 SendNotification(null, message.Data);
             }
         }
-        void SendNotification(RemoteMessage.Notification messageBody, IDictionary<string, string> data)
+        void SendNotification(RemoteMessage.Notification notification, IDictionary<string, string> data)
         {
             var intent = new Intent(global::Android.App.Application.Context, typeof(MainActivity));
             var channelId = "default";
@@ -40,16 +40,16 @@ namespace Tender.Droid.Push
             {
                 intent.PutExtra(key, data[key]);
             }
-            intent.PutExtra("title", messageBody?.Title);
-            intent.PutExtra("body", messageBody?.Body);
+            intent.PutExtra("title", notification?.Title);
+            intent.PutExtra("body", notification?.Body);
             // OneShot lets the pending intent be used only once.
             var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.OneShot);
             var notificationBuilder = new NotificationCompat.Builder(global::Android.App.Application.Context, channelId)
-                       .SetSmallIcon(2131165493)
-                       .SetColor(ContextCompat.GetColor(this, 2131034159))
+                       .SetSmallIcon(Resource.Drawable.notification_icon)
+                       .SetColor(ContextCompat.GetColor(this, Resource.Color.notification_color))
                       .SetExtras(intent.Extras)
-                      .SetContentTitle(messageBody?.Title)
-                      .SetContentText(messageBody?.Body)
+                      .SetContentTitle(notification?.Title)
+                      .SetContentText(notification?.Body)
                       .SetPriority(NotificationCompat.PriorityHigh)
                       .SetVibrate(new long[0])
                       .SetAutoCancel(true)
@@ -57,7 +57,7 @@ namespace Tender.Droid.Push
                       .SetContentIntent(pendingIntent);
             // Channels exist only from API 26. From then on, the channel must be created before
             // notifying, and creating it again on each message is allowed.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt < 26)
+            if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.O)
             {
                 var notificationManager = NotificationManagerCompat.From(this);
                 notificationManager.Notify(MainActivity.NOTIFICATION_ID, notificationBuilder.Build());
