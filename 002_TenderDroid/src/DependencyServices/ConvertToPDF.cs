@@ -38,11 +38,11 @@ namespace Tender.Droid.DependencyServices
             {
                 webpage = new WebView(Android.App.Application.Context);
             }
-            int HeightFinal = 2102;
-            int WidthFinal = 5000;
+            int width = 2102;
+            int height = 5000;
             // Layout takes left, top, right and bottom, so the page is 2102 px wide and 5000 px
             // tall.
-            webpage.Layout(0, 0, HeightFinal, WidthFinal);
+            webpage.Layout(0, 0, width, height);
             webpage.LoadDataWithBaseURL("", html, "text/html", "UTF-8", null);
 
             // WebViewCallBack receives the target file and its name.

@@ -15,22 +15,22 @@ namespace Tender.Droid.DependencyServices
     public class PdfWriteResultCallback : PrintDocumentAdapter.WriteResultCallback
     {
         PrintDocumentAdapter _Adapter;
-        private readonly File _pDFToHtml;
+        private readonly File _pdfFile;
 
         /// <summary>
         /// The runtime uses this constructor when wrapping an existing Java object.
         /// </summary>
-        public PdfWriteResultCallback(File PDFToHtml, PrintDocumentAdapter Adapter, IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        public PdfWriteResultCallback(File pdfFile, PrintDocumentAdapter adapter, IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
-            _pDFToHtml = PDFToHtml;
-            _Adapter = Adapter;
+            _pdfFile = pdfFile;
+            _Adapter = adapter;
         }
 
         /// <summary>
         /// A managed construction has no Java peer yet. One is created through the no-argument
         /// constructor and its handle taken over before the fields are set.
         /// </summary>
-        public unsafe PdfWriteResultCallback(File PDFToHtml, PrintDocumentAdapter Adapter) : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+        public unsafe PdfWriteResultCallback(File pdfFile, PrintDocumentAdapter adapter) : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
             if (Handle == IntPtr.Zero)
             {
@@ -38,8 +38,8 @@ namespace Tender.Droid.DependencyServices
                 SetHandle(reference.Handle, JniHandleOwnership.TransferLocalRef);
                 JniPeerMembers.InstanceMethods.FinishCreateInstance("()V", this, null);
             }
-            _pDFToHtml = PDFToHtml;
-            _Adapter = Adapter;
+            _pdfFile = pdfFile;
+            _Adapter = adapter;
         }
         /// <summary>
         /// Once the write finishes, the same adapter is handed to the print system under the file's
@@ -51,10 +51,9 @@ namespace Tender.Droid.DependencyServices
             base.OnWriteFinished(pages);
             try
             {
-                File PDFToHtmlPath = new File(_pDFToHtml.AbsolutePath);
-                global::Android.Net.Uri uriPath = FileProvider.GetUriForFile(CrossCurrentActivity.Current.Activity, AppInfo.PackageName + ".provider", PDFToHtmlPath);
+                global::Android.Net.Uri uriPath = FileProvider.GetUriForFile(CrossCurrentActivity.Current.Activity, AppInfo.PackageName + ".provider", _pdfFile);
                 PrintManager printManager = (PrintManager)CrossCurrentActivity.Current.Activity.GetSystemService(Android.Content.Context.PrintService);
-                printManager.Print(System.IO.Path.GetFileName(_pDFToHtml.AbsolutePath), _Adapter, null);
+                printManager.Print(System.IO.Path.GetFileName(_pdfFile.AbsolutePath), _Adapter, null);
             }
             catch (Exception ex)
             {

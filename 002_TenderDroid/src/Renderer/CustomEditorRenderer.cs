@@ -40,7 +40,7 @@ namespace Tender.Droid.Renderer
                
                 // SetTextCursorDrawable exists only from API 29; older versions reach the cursor
                 // through the private mCursorDrawableRes field, set here through JNI.
-                if ((int)Build.VERSION.SdkInt >= 29)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
                 {
                     Control.SetTextCursorDrawable(0);
                 }

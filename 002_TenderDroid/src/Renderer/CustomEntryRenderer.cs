@@ -41,7 +41,7 @@ namespace Tender.Droid.Renderer
                 view = (CustomEntry)Element;
                 // This is the same version split as the editor: the public API from 29, and the
                 // private field through JNI below it.
-                if ((int)Build.VERSION.SdkInt >= 29)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
                 {
                     Control.SetTextCursorDrawable(0);
                 }

@@ -80,13 +80,11 @@ namespace Tender.Droid.Renderer
                     builder.SetTitle(title);
                 }
 
-                var modelItems = model.Items;
-
-                var items = modelItems.ToList().ToArray();
+                var items = model.Items.ToArray();
                 // The tapped position is written into SelectedIndex from the renderer side.
-                builder.SetItems(items, (s, dn) =>
+                builder.SetItems(items, (s, args) =>
                 {
-                    ((Xamarin.Forms.IElementController)model).SetValueFromRenderer(Xamarin.Forms.Picker.SelectedIndexProperty, dn.Which);
+                    ((Xamarin.Forms.IElementController)model).SetValueFromRenderer(Xamarin.Forms.Picker.SelectedIndexProperty, args.Which);
                     return;
                 });
 
@@ -105,7 +103,7 @@ namespace Tender.Droid.Renderer
             _dialog.SetCanceledOnTouchOutside(true);
             // Dismiss fires for item choice, Cancel and outside touch, so focus is cleared and the
             // dialog released in one place.
-            _dialog.DismissEvent += (object @do, EventArgs args) =>
+            _dialog.DismissEvent += (object s, EventArgs args) =>
             {
                 ((Xamarin.Forms.IElementController)Element)?.SetValueFromRenderer(Xamarin.Forms.VisualElement.IsFocusedPropertyKey, false);
                 _dialog?.Dispose();
@@ -127,9 +125,9 @@ namespace Tender.Droid.Renderer
             gradientDrawable.SetStroke(element.BorderWidth, element.BorderColor.ToAndroid());
             gradientDrawable.SetCornerRadius(DpToPixels(this.Context, Convert.ToSingle(element.CornerRadius)));
 
-            var result = new Drawable[] { gradientDrawable, GetDrawable(imagePath) };
+            var layers = new Drawable[] { gradientDrawable, GetDrawable(imagePath) };
 
-            var layerDrawable = new LayerDrawable(result);
+            var layerDrawable = new LayerDrawable(layers);
 
             layerDrawable.SetLayerInset(0, 0, 0, 0, 0);
             // The icon layer is inset 10 dp from the right edge so it sits inside the border.
